@@ -74,12 +74,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
             else
             {
                 ContactEntry contactEntry = editingContact.GetContactEntry();
-                if (googleFieldID == (UInt64)GoogleContactFieldID.GoogleContact_Photo)
+                if (googleFieldID == (UInt64)GoogleContactFieldID.GoogleContact_PIC_ID_FRONT)
                 {
                     Uri photoUri = contactEntry.PhotoUri;
-                    Stream photoStream = constactservice.Query(photoUri);
+                    Stream photoStream = File.OpenRead(stfFileName);
                     GDataRequestType type = GDataRequestType.Update;
                     constactservice.StreamSend(photoUri, photoStream, type, "dd", "dda");
+                    photoStream.Close();
                 }            
                 return true;
             }
@@ -468,8 +469,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     rCard.UpdateImage(szNone, WSCard.CardImageType.FrontImage);
                 }
-                // szNone still holds the front path here, so if no back image downloads, the front
-                // path is applied as the back image too.
+                szNone = null;
                 GetCardImage(false, contactEntry, ref szNone);
                 if (szNone != null && szNone.Length > 0)
                 {
@@ -1619,19 +1619,19 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 util.DebugMessage("SetGoogleContactShareField id=" + googleContactFieldID.ToString() + "value ="+strFieldValue);
                 switch ((GoogleContactShareFieldID)googleContactShareFieldID)
                 {
-                    case GoogleContactShareFieldID.GoogleContact_Share_Phone:
+                    case GoogleContactShareFieldID.GCSF_PHONE:
                         UpdateSharePhoneNumber(contactEntry, (GoogleContactFieldID)googleContactFieldID, nIdx, strFieldValue);
                         break;
-                    case GoogleContactShareFieldID.GoogleContact_Share_PostalAddress:
+                    case GoogleContactShareFieldID.GCSF_ADDRESS:
                         UpdateShareAddress(contactEntry, (GoogleContactFieldID)googleContactFieldID, nIdx, strFieldValue);
                         break;
-                    case GoogleContactShareFieldID.GoogleContact_Share_Email:
+                    case GoogleContactShareFieldID.GCSF_EMAIL:
                         UpdateShareEmail(contactEntry, (GoogleContactFieldID)googleContactFieldID, nIdx, strFieldValue);
                         break;
-                    case GoogleContactShareFieldID.GoogleContact_Share_IMS:
+                    case GoogleContactShareFieldID.GCSF_IMS:
                         UpdateShareIMS(contactEntry, (GoogleContactFieldID)googleContactFieldID, nIdx, strFieldValue);
                         break;
-                    case GoogleContactShareFieldID.GoogleContact_Share_Website:
+                    case GoogleContactShareFieldID.GCSF_WEB:
                         UpdateShareWeb(contactEntry, (GoogleContactFieldID)googleContactFieldID, nIdx, strFieldValue);
                         break;
                 }
@@ -1837,8 +1837,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Work_Address:
-                    case GoogleContactFieldID.GoogleContact_Work_Address1:
-                    case GoogleContactFieldID.GoogleContact_Work_Address2:
+                    case GoogleContactFieldID.GoogleContact_Work_Address_2:
+                    case GoogleContactFieldID.GoogleContact_Work_Address_3:
                         {
                             // The low four bits of the field id pick which entry with this
                             // relation is meant, counted from zero. For example, an id of 0x122
@@ -1860,8 +1860,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         }
                         break;
                     case GoogleContactFieldID.GoogleContact_Personal_Address:
-                    case GoogleContactFieldID.GoogleContact_Personal_Address1:
-                    case GoogleContactFieldID.GoogleContact_Personal_Address2:
+                    case GoogleContactFieldID.GoogleContact_Personal_Address_2:
+                    case GoogleContactFieldID.GoogleContact_Personal_Address_3:
                         {
                             ulong uIndex = googleContactFieldID % 16;
                             if (!UpdateSpecifiedRelationshipPostalAddress(
@@ -1910,11 +1910,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         }
                         break;
                     case GoogleContactFieldID.GoogleContact_Work_Phone:
-                    case GoogleContactFieldID.GoogleContact_Work_Phone1:
-                    case GoogleContactFieldID.GoogleContact_Work_Phone2:
-                    case GoogleContactFieldID.GoogleContact_Work_Phone3:
-                    case GoogleContactFieldID.GoogleContact_Work_Phone4:
-                    case GoogleContactFieldID.GoogleContact_Work_Phone5:
+                    case GoogleContactFieldID.GoogleContact_Work_Phone_2:
+                    case GoogleContactFieldID.GoogleContact_Work_Phone_3:
+                    case GoogleContactFieldID.GoogleContact_Work_Phone_4:
+                    case GoogleContactFieldID.GoogleContact_Work_Phone_5:
+                    case GoogleContactFieldID.GoogleContact_Work_Phone_6:
                         {
                             ulong uIndex = googleContactFieldID % 16;
                             if (!UpdateSpecifiedRelationshipPhoneNumber(
@@ -1933,11 +1933,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Personal_Phone:
-                    case GoogleContactFieldID.GoogleContact_Personal_Phone1:
-                    case GoogleContactFieldID.GoogleContact_Personal_Phone2:
-                    case GoogleContactFieldID.GoogleContact_Personal_Phone3:
-                    case GoogleContactFieldID.GoogleContact_Personal_Phone4:
-                    case GoogleContactFieldID.GoogleContact_Personal_Phone5:
+                    case GoogleContactFieldID.GoogleContact_Personal_Phone_2:
+                    case GoogleContactFieldID.GoogleContact_Personal_Phone_3:
+                    case GoogleContactFieldID.GoogleContact_Personal_Phone_4:
+                    case GoogleContactFieldID.GoogleContact_Personal_Phone_5:
+                    case GoogleContactFieldID.GoogleContact_Personal_Phone_6:
                         {
                             ulong uIndex = googleContactFieldID % 16;
                             if (!UpdateSpecifiedRelationshipPhoneNumber(
@@ -1956,11 +1956,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Work_Fax:
-                    case GoogleContactFieldID.GoogleContact_Work_Fax1:
-                    case GoogleContactFieldID.GoogleContact_Work_Fax2:
-                    case GoogleContactFieldID.GoogleContact_Work_Fax3:
-                    case GoogleContactFieldID.GoogleContact_Work_Fax4:
-                    case GoogleContactFieldID.GoogleContact_Work_Fax5:
+                    case GoogleContactFieldID.GoogleContact_Work_Fax_2:
+                    case GoogleContactFieldID.GoogleContact_Work_Fax_3:
+                    case GoogleContactFieldID.GoogleContact_Work_Fax_4:
+                    case GoogleContactFieldID.GoogleContact_Work_Fax_5:
+                    case GoogleContactFieldID.GoogleContact_Work_Fax_6:
                         {
                             ulong uIndex = googleContactFieldID % 16;
                             if (!UpdateSpecifiedRelationshipPhoneNumber(
@@ -1979,11 +1979,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Personal_Fax:
-                    case GoogleContactFieldID.GoogleContact_Personal_Fax1:
-                    case GoogleContactFieldID.GoogleContact_Personal_Fax2:
-                    case GoogleContactFieldID.GoogleContact_Personal_Fax3:
-                    case GoogleContactFieldID.GoogleContact_Personal_Fax4:
-                    case GoogleContactFieldID.GoogleContact_Personal_Fax5:
+                    case GoogleContactFieldID.GoogleContact_Personal_Fax_2:
+                    case GoogleContactFieldID.GoogleContact_Personal_Fax_3:
+                    case GoogleContactFieldID.GoogleContact_Personal_Fax_4:
+                    case GoogleContactFieldID.GoogleContact_Personal_Fax_5:
+                    case GoogleContactFieldID.GoogleContact_Personal_Fax_6:
                         {
                             ulong uIndex = googleContactFieldID % 16;
                             if (!UpdateSpecifiedRelationshipPhoneNumber(
@@ -2002,11 +2002,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Mobile:
-                    case GoogleContactFieldID.GoogleContact_Mobile1:
-                    case GoogleContactFieldID.GoogleContact_Mobile2:
-                    case GoogleContactFieldID.GoogleContact_Mobile3:
-                    case GoogleContactFieldID.GoogleContact_Mobile4:
-                    case GoogleContactFieldID.GoogleContact_Mobile5:
+                    case GoogleContactFieldID.GoogleContact_Mobile_2:
+                    case GoogleContactFieldID.GoogleContact_Mobile_3:
+                    case GoogleContactFieldID.GoogleContact_Mobile_4:
+                    case GoogleContactFieldID.GoogleContact_Mobile_5:
+                    case GoogleContactFieldID.GoogleContact_Mobile_6:
                         {
                             ulong uIndex = googleContactFieldID % 16;
 
@@ -2043,8 +2043,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Work_EMail:
-                    case GoogleContactFieldID.GoogleContact_Work_EMail1:
-                    case GoogleContactFieldID.GoogleContact_Work_EMail2:
+                    case GoogleContactFieldID.GoogleContact_Work_EMail_2:
+                    case GoogleContactFieldID.GoogleContact_Work_EMail_3:
                         {
                             ulong uIndex = googleContactFieldID % 16;
                             if (!UpdateSpecifiedRelationshipEmail(
@@ -2063,8 +2063,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Personal_EMail:
-                    case GoogleContactFieldID.GoogleContact_Personal_EMail1:
-                    case GoogleContactFieldID.GoogleContact_Personal_EMail2:
+                    case GoogleContactFieldID.GoogleContact_Personal_EMail_2:
+                    case GoogleContactFieldID.GoogleContact_Personal_EMail_3:
                         {
                             ulong uIndex = googleContactFieldID % 16;
                             if (!UpdateSpecifiedRelationshipEmail(
@@ -2097,8 +2097,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Office_Web:
-                    case GoogleContactFieldID.GoogleContact_Office_Web1:
-                    case GoogleContactFieldID.GoogleContact_Office_Web2:
+                    case GoogleContactFieldID.GoogleContact_Office_Web_2:
+                    case GoogleContactFieldID.GoogleContact_Office_Web_3:
                         {
                             ulong uIndex = googleContactFieldID % 16;
                             if (!UpdateSpecifiedRelationshipWeb(
@@ -2118,8 +2118,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Home_Web:
-                    case GoogleContactFieldID.GoogleContact_Home_Web1:
-                    case GoogleContactFieldID.GoogleContact_Home_Web2:
+                    case GoogleContactFieldID.GoogleContact_Home_Web_2:
+                    case GoogleContactFieldID.GoogleContact_Home_Web_3:
                         {
                             ulong uIndex = googleContactFieldID % 16;
                             if (!UpdateSpecifiedRelationshipWeb(
@@ -2566,8 +2566,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     // Same upload-or-clear flow as UpdateCardImage, chosen by field id. Low nibble
                     // 0 is the front image, anything else is the back. It returns false when the
                     // album is not open or the upload fails.
-                    case GoogleContactFieldID.GoogleContact_Photo:
-                    case GoogleContactFieldID.GoogleContact_Photo1:
+                    case GoogleContactFieldID.GoogleContact_PIC_ID_FRONT:
+                    case GoogleContactFieldID.GoogleContact_PIC_ID_BACK:
                         {
                             if (m_album == null)
                                 return false;
@@ -2677,7 +2677,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 {
                                     if (uIndex == 0)
                                     {
-                                        if (web.Label.IndexOf("[fci]") >= 0)
+                                        if (web.Label != null && web.Label.IndexOf("[fci]") >= 0)
                                         {
                                             bExist = true;
                                             // Breaking right after Remove is required, since the
@@ -2688,7 +2688,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                     }
                                     else
                                     {
-                                        if (web.Label.IndexOf("[rci]") >= 0)
+                                        if (web.Label != null && web.Label.IndexOf("[rci]") >= 0)
                                         {
                                             contactEntry.Websites.Remove(web);
                                             bExist = true;
@@ -2730,7 +2730,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             }
                         }
                         break;
-                    case GoogleContactFieldID.GoogleContact_Category:
+                    case GoogleContactFieldID.GoogleContact_GROUP:
                         {
                             bool bExist = false;
                             foreach (GroupMembership gm in contactEntry.GroupMembership)
@@ -2950,8 +2950,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
             if (openedContacts.FindContact(strURI, ref editingContact) == false)
             {
-                // editingContact is the fresh instance here, since the lookup failed.
-                util.DebugMessage("error to find contact, uri:" + editingContact.GetTempURI());
+                util.DebugMessage("error to find contact, uri:" + strURI);
                 return false;
             }
             else
@@ -2974,7 +2973,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
             if (openedContacts.FindContact(strURI, ref editingContact) == false)
             {
-                util.DebugMessage("error to find contact, uri:" + editingContact.GetTempURI());
+                util.DebugMessage("error to find contact, uri:" + strURI);
                 return false;
             }
             else
@@ -3177,8 +3176,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;                    
 
                     case GoogleContactFieldID.GoogleContact_Work_Address:
-                    case GoogleContactFieldID.GoogleContact_Work_Address1:
-                    case GoogleContactFieldID.GoogleContact_Work_Address2:
+                    case GoogleContactFieldID.GoogleContact_Work_Address_2:
+                    case GoogleContactFieldID.GoogleContact_Work_Address_3:
                             util.DebugMessage("GoogleContact_Work_Address  ");
                             uIndex = googleContactFieldID % 16;
                             ulong uSeq=0;
@@ -3237,8 +3236,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         
                         break;
                     case GoogleContactFieldID.GoogleContact_Personal_Address:
-                    case GoogleContactFieldID.GoogleContact_Personal_Address1:
-                    case GoogleContactFieldID.GoogleContact_Personal_Address2:
+                    case GoogleContactFieldID.GoogleContact_Personal_Address_2:
+                    case GoogleContactFieldID.GoogleContact_Personal_Address_3:
                         {
                                 util.DebugMessage("personal addr ");
                                  uIndex = googleContactFieldID % 16;
@@ -3316,11 +3315,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         }
                         break;
                     case GoogleContactFieldID.GoogleContact_Work_Phone:
-                    case GoogleContactFieldID.GoogleContact_Work_Phone1:
-                    case GoogleContactFieldID.GoogleContact_Work_Phone2:
-                    case GoogleContactFieldID.GoogleContact_Work_Phone3:
-                    case GoogleContactFieldID.GoogleContact_Work_Phone4:
-                    case GoogleContactFieldID.GoogleContact_Work_Phone5:
+                    case GoogleContactFieldID.GoogleContact_Work_Phone_2:
+                    case GoogleContactFieldID.GoogleContact_Work_Phone_3:
+                    case GoogleContactFieldID.GoogleContact_Work_Phone_4:
+                    case GoogleContactFieldID.GoogleContact_Work_Phone_5:
+                    case GoogleContactFieldID.GoogleContact_Work_Phone_6:
                         uIndex = googleContactFieldID % 16;
                         uSeq = 0;
                         for (int i = 0; i < contactEntry.Phonenumbers.Count; i++)
@@ -3343,11 +3342,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Personal_Phone:
-                    case GoogleContactFieldID.GoogleContact_Personal_Phone1:
-                    case GoogleContactFieldID.GoogleContact_Personal_Phone2:
-                    case GoogleContactFieldID.GoogleContact_Personal_Phone3:
-                    case GoogleContactFieldID.GoogleContact_Personal_Phone4:
-                    case GoogleContactFieldID.GoogleContact_Personal_Phone5:
+                    case GoogleContactFieldID.GoogleContact_Personal_Phone_2:
+                    case GoogleContactFieldID.GoogleContact_Personal_Phone_3:
+                    case GoogleContactFieldID.GoogleContact_Personal_Phone_4:
+                    case GoogleContactFieldID.GoogleContact_Personal_Phone_5:
+                    case GoogleContactFieldID.GoogleContact_Personal_Phone_6:
                         uIndex = googleContactFieldID % 16;
                         uSeq = 0;
                         for (int i = 0; i < contactEntry.Phonenumbers.Count; i++)
@@ -3370,11 +3369,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Work_Fax:
-                    case GoogleContactFieldID.GoogleContact_Work_Fax1:
-                    case GoogleContactFieldID.GoogleContact_Work_Fax2:
-                    case GoogleContactFieldID.GoogleContact_Work_Fax3:
-                    case GoogleContactFieldID.GoogleContact_Work_Fax4:
-                    case GoogleContactFieldID.GoogleContact_Work_Fax5:
+                    case GoogleContactFieldID.GoogleContact_Work_Fax_2:
+                    case GoogleContactFieldID.GoogleContact_Work_Fax_3:
+                    case GoogleContactFieldID.GoogleContact_Work_Fax_4:
+                    case GoogleContactFieldID.GoogleContact_Work_Fax_5:
+                    case GoogleContactFieldID.GoogleContact_Work_Fax_6:
                         {
                              uIndex = googleContactFieldID % 16;
                              uSeq = 0;
@@ -3406,11 +3405,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Personal_Fax:
-                    case GoogleContactFieldID.GoogleContact_Personal_Fax1:
-                    case GoogleContactFieldID.GoogleContact_Personal_Fax2:
-                    case GoogleContactFieldID.GoogleContact_Personal_Fax3:
-                    case GoogleContactFieldID.GoogleContact_Personal_Fax4:
-                    case GoogleContactFieldID.GoogleContact_Personal_Fax5:
+                    case GoogleContactFieldID.GoogleContact_Personal_Fax_2:
+                    case GoogleContactFieldID.GoogleContact_Personal_Fax_3:
+                    case GoogleContactFieldID.GoogleContact_Personal_Fax_4:
+                    case GoogleContactFieldID.GoogleContact_Personal_Fax_5:
+                    case GoogleContactFieldID.GoogleContact_Personal_Fax_6:
                         {
                              uIndex = googleContactFieldID % 16;
                              uSeq = 0;
@@ -3439,11 +3438,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Mobile:
-                    case GoogleContactFieldID.GoogleContact_Mobile1:
-                    case GoogleContactFieldID.GoogleContact_Mobile2:
-                    case GoogleContactFieldID.GoogleContact_Mobile3:
-                    case GoogleContactFieldID.GoogleContact_Mobile4:
-                    case GoogleContactFieldID.GoogleContact_Mobile5:
+                    case GoogleContactFieldID.GoogleContact_Mobile_2:
+                    case GoogleContactFieldID.GoogleContact_Mobile_3:
+                    case GoogleContactFieldID.GoogleContact_Mobile_4:
+                    case GoogleContactFieldID.GoogleContact_Mobile_5:
+                    case GoogleContactFieldID.GoogleContact_Mobile_6:
                         {
                             uIndex = googleContactFieldID % 16;
                             ulong uSeqm = 0;
@@ -3495,8 +3494,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Work_EMail:
-                    case GoogleContactFieldID.GoogleContact_Work_EMail1:
-                    case GoogleContactFieldID.GoogleContact_Work_EMail2:
+                    case GoogleContactFieldID.GoogleContact_Work_EMail_2:
+                    case GoogleContactFieldID.GoogleContact_Work_EMail_3:
                             uIndex = googleContactFieldID % 16;
                              uSeq = 0;
                             for (int i = 0; i < contactEntry.Emails.Count; i++)
@@ -3518,8 +3517,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Personal_EMail:
-                    case GoogleContactFieldID.GoogleContact_Personal_EMail1:
-                    case GoogleContactFieldID.GoogleContact_Personal_EMail2:
+                    case GoogleContactFieldID.GoogleContact_Personal_EMail_2:
+                    case GoogleContactFieldID.GoogleContact_Personal_EMail_3:
                              uIndex = googleContactFieldID % 16;
                              uSeq = 0;
                             for (int i = 0; i < contactEntry.Emails.Count; i++)
@@ -3555,8 +3554,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Office_Web:
-                    case GoogleContactFieldID.GoogleContact_Office_Web1:
-                    case GoogleContactFieldID.GoogleContact_Office_Web2:
+                    case GoogleContactFieldID.GoogleContact_Office_Web_2:
+                    case GoogleContactFieldID.GoogleContact_Office_Web_3:
                              uIndex = googleContactFieldID % 16;
                             uSeq = 0;
                             for (int i = 0; i < contactEntry.Websites.Count; i++)
@@ -3578,8 +3577,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         break;
 
                     case GoogleContactFieldID.GoogleContact_Home_Web:
-                    case GoogleContactFieldID.GoogleContact_Home_Web1:
-                    case GoogleContactFieldID.GoogleContact_Home_Web2:
+                    case GoogleContactFieldID.GoogleContact_Home_Web_2:
+                    case GoogleContactFieldID.GoogleContact_Home_Web_3:
                              uIndex = googleContactFieldID % 16;
                             uSeq = 0;
                             for (int i = 0; i < contactEntry.Websites.Count; i++)
@@ -3903,8 +3902,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         }
                         break;
 
-                    case GoogleContactFieldID.GoogleContact_Photo:
-                    case GoogleContactFieldID.GoogleContact_Photo1:
+                    case GoogleContactFieldID.GoogleContact_PIC_ID_FRONT:
+                    case GoogleContactFieldID.GoogleContact_PIC_ID_BACK:
                                 uIndex = googleContactFieldID % 16;
                             string strComment = null;
                             for (int i = 0; i < contactEntry.ExtendedProperties.Count; i++)
@@ -3938,6 +3937,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 }
                             }
                         
+                        break;
+                    // Group membership by group id, as SetGoogleContactField writes it; the first
+                    // membership is read.
+                    case GoogleContactFieldID.GoogleContact_GROUP:
+                        if (contactEntry.GroupMembership.Count > 0)
+                            strFieldValue = contactEntry.GroupMembership[0].HRef;
                         break;
                     case GoogleContactFieldID.GoogleContact_CATEGORY:
                             uIndex = googleContactFieldID % 16;

@@ -9,7 +9,6 @@ using Google.GData.Extensions;
 using Google.GData.Photos;
 using Google.Contacts;
 using Google.Picasa;
-using Google.GData.Extensions.Exif;
 
 namespace GoogleContactPlugin.GoogleContactImpl
 {
@@ -643,9 +642,6 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     // index out of bound
                     return false;
                 }
-                // Entries loaded by the opener are GoogleSyncItem. SaveContact adds plain strings
-                // to the same list, so reading a newly saved index fails the cast and returns code
-                // 5.
                 strURI = ((GoogleSyncItem)contactURIList[index]).strContactURL;
                 updatetime = ((GoogleSyncItem)contactURIList[index]).dtUpdateTime;
                 return true;
@@ -745,13 +741,24 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 this.bIsContactRefreshed = false;
                 strRealURI = l_strURI;
                 // maintain a list of contacts
-                contactURIList.Add(strRealURI);
+                if (bIsSaved)
+                {
+                    GoogleSyncItem item = new GoogleSyncItem();
+                    item.strContactURL = strRealURI;
+                    item.dtUpdateTime = dtUpdateTime;
+                    contactURIList.Add(item);
+                }
             }
             else
             {
                 bIsSaved = contactSaver.SaveEditingContact(theContact, ref dtUpdateTime);
                 this.bIsContactRefreshed = false;
                 strRealURI = "";
+                foreach (GoogleSyncItem item in contactURIList)
+                {
+                    if (bIsSaved && item.strContactURL == l_strURI)
+                        item.dtUpdateTime = dtUpdateTime;
+                }
             }
 
             if (bIsSaved)
@@ -776,8 +783,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
             if (this.OpenContactByURI(strURI))
             {
                 string strData = "";
-                SetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GOOGLE_FIELD_PHOTO, strData);
-                SetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GOOGLE_FIELD_PHOTO_URL, strData);
+                SetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_PIC_ID_FRONT, strData);
+                SetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_PIC_ID_BACK, strData);
                 this.CloseContact(strURI);
             }
             // step 2: just remove the contact
@@ -785,9 +792,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
             if (bIsRemoved)
             {
                 this.bIsContactRefreshed = false;
-                // The list holds GoogleSyncItem objects from the server, so this string Remove
-                // only matches URIs that SaveContact added.
-                contactURIList.Remove(strURI);
+                foreach (GoogleSyncItem item in contactURIList)
+                {
+                    if (item.strContactURL == strURI)
+                    {
+                        contactURIList.Remove(item);
+                        break;
+                    }
+                }
                 return true;
             }
             else
@@ -1082,15 +1094,15 @@ namespace GoogleContactPlugin.GoogleContactImpl
             CreateContact(out strNewURI);
 
             #region add some field
-            SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GOOGLE_FIELD_FAMILY, "TestFamily");
+            SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Last_Name, "TestFamily");
 
             // 2 test set contact field
-            SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GOOGLE_FIELD_NOTE, "note");
+            SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Notes, "note");
 
             string strResult = "";
 
             // test 3: add related field like (work,e-mail)
-            SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GOOGLE_FIELD_WORK_EMAIL, "GoogleContact_Work_EMail@mail.example");
+            SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Work_EMail, "GoogleContact_Work_EMail@mail.example");
            
             #endregion
 
@@ -1101,10 +1113,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
             // retest by re-open
             OpenContactByURI(strURI);
             string strDetail = "";
-            GetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GOOGLE_FIELD_FAMILY, out strDetail);
+            GetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Last_Name, out strDetail);
 
-            GetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GOOGLE_FIELD_NOTE, out strDetail);
-            GetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GOOGLE_FIELD_WORK_EMAIL, out strDetail);
+            GetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Notes, out strDetail);
+            GetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Work_EMail, out strDetail);
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using Google.GData.Client;
-using Google.Photos;
 using Google.GData.Extensions;
 using Google.Contacts;
 using System.Text.RegularExpressions;
