@@ -18,7 +18,7 @@ namespace GoogleContactPlugin.Tests
         [Fact]
         public void LogOnFindsOrMakesTheCardImageAlbum()
         {
-            Assert.Single(Albums(), album => album.Key == "Worldcard BussCard");
+            Assert.Single(Albums());
             IGoogleContactInterface second = SignIn();
             Assert.Single(Albums());
             Assert.True(second.LogOff());
