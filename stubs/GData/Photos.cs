@@ -127,7 +127,7 @@ namespace Google.GData.Photos
                     foreach (PicasaEntry album in account.Albums)
                     {
                         PicasaEntry copy = GDataServer.Copy(album);
-                        copy.m_nPhotosRemaining = ALBUM_CAPACITY - account.Photos.FindAll(photo => photo.m_strAlbumID == album.m_strAlbumID).Count;
+                        copy.m_nPhotosRemaining = PhotosRemaining(account, album.m_strAlbumID);
                         feed.Entries.Add(copy);
                     }
                 }
@@ -183,7 +183,7 @@ namespace Google.GData.Photos
                 GDataServer.Account account = GDataServer.GetAccount(strUser);
                 if (!account.Albums.Exists(album => album.m_strAlbumID == strAlbumID))
                     throw new GDataRequestException("Not found: " + albumUri);
-                if (account.Photos.FindAll(stored => stored.m_strAlbumID == strAlbumID).Count >= ALBUM_CAPACITY)
+                if (PhotosRemaining(account, strAlbumID) == 0)
                     throw new GDataRequestException("The album is full.");
 
                 PicasaEntry photo = new PicasaEntry();
@@ -200,6 +200,14 @@ namespace Google.GData.Photos
                 account.Photos.Add(photo);
                 return HandOut(account, photo);
             }
+        }
+
+        /// <summary>
+        /// How many more photos the album takes.
+        /// </summary>
+        private static int PhotosRemaining(GDataServer.Account account, string strAlbumID)
+        {
+            return ALBUM_CAPACITY - account.Photos.FindAll(photo => photo.m_strAlbumID == strAlbumID).Count;
         }
 
         /// <summary>
