@@ -50,10 +50,16 @@ namespace GoogleContactPlugin.Tests
             Assert.True(m_plugin.GetContactURIByIndex(1, out strURI, out dtUpdated));
             Assert.Equal(strThird, strURI);
 
+            // A new session lists contacts past the server's first page as well.
+            string strLast = null;
+            for (int i = 0; i < 24; i++)
+                strLast = SaveNew(uri => Write(m_plugin, uri, FieldID.GoogleContact_First_Name, "More"));
             IGoogleContactInterface other = SignIn();
             Assert.True(other.GetContactURIByIndex(0, out strURI, out dtUpdated));
             Assert.Equal(strSecond, strURI);
             Assert.Equal(dtEdited, dtUpdated);
+            Assert.True(other.GetContactURIByIndex(25, out strURI, out dtUpdated));
+            Assert.Equal(strLast, strURI);
         }
 
         [Fact]
@@ -213,6 +219,14 @@ namespace GoogleContactPlugin.Tests
             Assert.True(other.GetContactCount(out nCount));
             Assert.Equal(0, nCount);
             Assert.False(other.OpenContactByURI(strURI));
+
+            // A contact past the server's first page is deleted, also after signing in again.
+            for (int i = 0; i < 26; i++)
+                strURI = SaveNew(uri => Write(m_plugin, uri, FieldID.GoogleContact_First_Name, "More"));
+            Assert.True(m_plugin.GetContactCount(out nCount));
+            Assert.True(m_plugin.LogOff());
+            Assert.True(m_plugin.LogOn(m_strAccount, PASSWORD));
+            Assert.True(m_plugin.DeleteContact(strURI));
         }
 
         [Fact]

@@ -1,4 +1,7 @@
+using System;
 using System.Drawing;
+using Google.GData.Contacts;
+using Google.GData.Extensions;
 using GoogleContactPlugin.GoogleContactInterface;
 using WSBKernel;
 using Xunit;
@@ -57,6 +60,36 @@ namespace GoogleContactPlugin.Tests
             Assert.Equal("1 Main;Town;ST;12345;XX", Read(m_plugin, strURI, FieldID.GoogleContact_Personal_Address));
             Assert.Equal("2 Side;;;54321;", Read(m_plugin, strURI, FieldID.GoogleContact_Personal_Address_2));
             Assert.Equal("3 Hill;Village;RG;999;YY", Read(m_plugin, strURI, FieldID.GoogleContact_Personal_Address_3));
+
+            // Written again, an address keeps none of its old parts.
+            Write(m_plugin, strURI, FieldID.GoogleContact_Personal_Address, "9 New;;;;ZZ");
+            Assert.Equal("9 New;;;;ZZ", Read(m_plugin, strURI, FieldID.GoogleContact_Personal_Address));
+        }
+
+        [Fact]
+        public void EntriesWithoutARelDoNotStopTheNthEntryBeingFound()
+        {
+            // Another client of the account stored a phone and an e-mail under a label of their
+            // own, with no relation.
+            ContactsService service = new ContactsService("tests");
+            service.setUserCredentials(m_strAccount, PASSWORD);
+            ContactEntry entry = new ContactEntry();
+            entry.Phonenumbers.Add(new PhoneNumber("000"));
+            entry.Emails.Add(new EMail("own@mail.example"));
+            string strURI = service.Insert(new Uri(ContactsQuery.CreateContactsUri("default")), entry).EditUri.Content;
+            Assert.True(m_plugin.OpenContactByURI(strURI));
+
+            foreach (FieldID[] ids in new[]
+            {
+                new[] { FieldID.GoogleContact_Work_Phone, FieldID.GoogleContact_Work_Phone_2 },
+                new[] { FieldID.GoogleContact_Work_EMail, FieldID.GoogleContact_Work_EMail_2 },
+            })
+            {
+                Write(m_plugin, strURI, ids[0], "a");
+                Write(m_plugin, strURI, ids[0], "b");
+                Assert.Equal("b", Read(m_plugin, strURI, ids[0]));
+                Assert.Equal("", Read(m_plugin, strURI, ids[1]));
+            }
         }
 
         [Fact]

@@ -77,10 +77,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 if (googleFieldID == (UInt64)GoogleContactFieldID.GoogleContact_PIC_ID_FRONT)
                 {
                     Uri photoUri = contactEntry.PhotoUri;
-                    Stream photoStream = File.OpenRead(stfFileName);
                     GDataRequestType type = GDataRequestType.Update;
-                    constactservice.StreamSend(photoUri, photoStream, type, "dd", "dda");
-                    photoStream.Close();
+                    using (Stream photoStream = File.OpenRead(stfFileName))
+                        constactservice.StreamSend(photoUri, photoStream, type, "image/jpeg", stfFileName);
                 }            
                 return true;
             }
@@ -2821,9 +2820,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     int nFindEndSign = strURLCOM.IndexOf("*", nFindEccIDx);
                     if (nFindEndSign > 0)
                     {
-                        // The head before the key is kept, strValue replaces the key and the old
-                        // id, and the tail is taken from the '*' onward.
-                        strURLCOM = strURLCOM.Substring(0, nFindEccIDx) + strValue + strURLCOM.Substring(nFindEndSign, strURLCOM.Length - nFindEndSign);
+                        // The head before the key is kept, strValue replaces the key, the old id
+                        // and its '*', and the tail is taken from past that '*'.
+                        strURLCOM = strURLCOM.Substring(0, nFindEccIDx) + strValue + strURLCOM.Substring(nFindEndSign + 1, strURLCOM.Length - nFindEndSign - 1);
                     }
                     else
                     {
@@ -4080,10 +4079,16 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// <summary>
         /// Splits a full address into street, city, region, postcode and country, in that order.
         /// Newlines are used as separators if present, otherwise ';'. Text with neither separator
-        /// goes whole into FormattedAddress and no part is set.
+        /// goes whole into FormattedAddress and no part is set. The parts held before are cleared
+        /// first.
         /// </summary>
         private void FullAddrToPostAddr(ref StructuredPostalAddress PostAddr, string strFieldValue)
         {
+            PostAddr.Street = null;
+            PostAddr.City = null;
+            PostAddr.Region = null;
+            PostAddr.Postcode = null;
+            PostAddr.Country = null;
             string strFlag = "\n";
 
             int nStartIdx = 0;
@@ -4337,8 +4342,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         }
 
         /// <summary>
-        /// Same n-th-match rule for e-mails. The entry's own Rel is the receiver of Equals, so an
-        /// entry without a Rel throws and is reported as false.
+        /// Same n-th-match rule for e-mails. An entry without a Rel is passed over.
         /// </summary>
         private bool UpdateSpecifiedRelationshipEmail( 
             ContactEntry contactEntry,
@@ -4350,7 +4354,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             {
                 for (int i = 0; i < contactEntry.Emails.Count; i++)
                 {
-                    if (contactEntry.Emails[i].Rel.Equals(strContactsRelationship))
+                    if (strContactsRelationship.Equals(contactEntry.Emails[i].Rel))
                     {
                         if (uGenIdx == iIndexofCategoryShouldbeInserted)
                         {
@@ -4377,8 +4381,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         }
 
         /// <summary>
-        /// Same n-th-match rule for phone numbers. An entry without a Rel throws inside the try and
-        /// is reported as false.
+        /// Same n-th-match rule for phone numbers. An entry without a Rel is passed over.
         /// </summary>
         private bool UpdateSpecifiedRelationshipPhoneNumber(
             ContactEntry contactEntry,
@@ -4390,7 +4393,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             {
                 for (int i = 0; i < contactEntry.Phonenumbers.Count; i++)
                 {
-                    if (contactEntry.Phonenumbers[i].Rel.Equals(strContactsRelationship))
+                    if (strContactsRelationship.Equals(contactEntry.Phonenumbers[i].Rel))
                     {
                         if (uGenIdx == iIndexofCategoryShouldbeInserted)
                         {

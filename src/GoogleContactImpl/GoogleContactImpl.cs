@@ -151,7 +151,16 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     anewAlbum.Summary = "スマート名刺管理アルバム";
                     anewAlbum.Access = "private";
                     anewAlbum.CommentingEnabled = true;
-                    PicasaEntry newAlbum = m_picsaService.Insert(feed, anewAlbum.PicasaEntry);
+                    PicasaEntry newAlbum = null;
+                    try
+                    {
+                        newAlbum = m_picsaService.Insert(feed, anewAlbum.PicasaEntry);
+                    }
+                    catch (Exception ex)
+                    {
+                        ex.ToString();
+                        return 2;
+                    }
                     if (newAlbum !=null)
                     {
                         AlbumAccessor ba = new AlbumAccessor(newAlbum);
@@ -202,12 +211,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     try
                     {
                         FileInfo fileInfo = new FileInfo(strPhotoFile);
-                        FileStream fileStream = fileInfo.OpenRead();
-
-                        // The file is always sent as "image/jpeg", whatever its real format. If
-                        // Insert throws, the stream is not closed before returning.
-                        photoEntry = m_picsaService.Insert(webContentsUploadUri, fileStream,"image/jpeg", strPhotoFile) as PicasaEntry;
-                        fileStream.Close();
+                        using (FileStream fileStream = fileInfo.OpenRead())
+                        {
+                            // The file is always sent as "image/jpeg", whatever its real format.
+                            photoEntry = m_picsaService.Insert(webContentsUploadUri, fileStream,"image/jpeg", strPhotoFile) as PicasaEntry;
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -331,9 +339,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     foreach (PicasaEntry entry in feed.Entries)
                     {
-                        Stream stream = m_picsaService.Query(new Uri(entry.MediaUri.Content));
-                        System.Drawing.Bitmap image = new System.Drawing.Bitmap(stream);
-                        image.Save(stFileName);
+                        using (Stream stream = m_picsaService.Query(new Uri(entry.MediaUri.Content)))
+                        using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(stream))
+                        {
+                            image.Save(stFileName);
+                        }
                         return true;
                     }
                 }
@@ -421,9 +431,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                     // the content url has no original size, so insert the /s1600 size segment before the file name
                                     url = url.Substring(0,k) + "/s1600" + url.Substring(k,url.Length - k);
                                 }
-                                Stream stream = m_picsaService.Query(new Uri(url));
-                                System.Drawing.Bitmap image = new System.Drawing.Bitmap(stream);
-                                image.Save(strPhotoFile);
+                                using (Stream stream = m_picsaService.Query(new Uri(url)))
+                                using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(stream))
+                                {
+                                    image.Save(strPhotoFile);
+                                }
                                 return true;
                             }
                         }
@@ -688,8 +700,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
         public bool OpenContactByURI(string strURI)
         {
-            // The pool is rebuilt from the server only after a save or delete. A failed fetch
-            // still empties the pool and marks it as refreshed.
+            // The pool is rebuilt from the server only after a save or delete, or after a failed
+            // fetch.
             if (!bIsContactRefreshed)
             {
                 System.Collections.ArrayList contactArray = new System.Collections.ArrayList();
@@ -697,7 +709,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 // Add all contacts into shared pool
                 openedContacts.ResetContactPool(contactArray);
 
-                bIsContactRefreshed = true;
+                bIsContactRefreshed = bRetrieveDone;
             }
             // then retrieve the contact by URI from the local pool
             // the contact is instantiated first, because the pool may not find it
@@ -831,12 +843,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
 
                 // The count is taken from the pool even when the fetch fails, so it may be zero.
-                // The failure is reported as code 19.
+                // The failure is reported as code 19, and the next call fetches again.
                 bSucceed = contactOpener.RetrieveAllContactsFromServer(ref contactArray);
                 // Add all contacts into shared pool
                 openedContacts.ResetContactPool(contactArray);
 
-                bIsContactRefreshed = true;
+                bIsContactRefreshed = bSucceed;
             }
             out_Count = openedContacts.GetContactCount();
             

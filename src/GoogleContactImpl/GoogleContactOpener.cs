@@ -56,12 +56,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
 
         /// <summary>
-        /// Unlike RetrieveAllContactsFromServer, this reuses the query as it stands, so the result
-        /// is capped by whatever NumberToRetrieve it last held.
+        /// Uses the same large limit as RetrieveAllContactsFromServer, so the whole address book is
+        /// listed.
         /// </summary>
         public bool GetAllContactURI(ref ArrayList out_ContactURIList)
         {
             ArrayList ContactURIList = new ArrayList();
+            contactsQuery.NumberToRetrieve = 10000;
              ContactsFeed contactsFeed = contactsService.Query(contactsQuery);
 
              int Count = contactsFeed.Entries.Count;

@@ -30,8 +30,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
         {
             System.Collections.ArrayList uriList = new System.Collections.ArrayList();
 
-            // Only the entries returned by this one query are searched. A contact outside that
-            // result is reported as not found.
+            // Only the entries returned by this one query are searched, so it asks for the whole
+            // address book as RetrieveAllContactsFromServer does.
+            contactsQuery.NumberToRetrieve = 10000;
             ContactsFeed feed = contactsService.Query(contactsQuery);
 
             Int32 nRowCount = feed.Entries.Count;

@@ -56,9 +56,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (GDataRequestException ex)
             {
-                // Only request failures are caught, and the message is read from the inner
-                // exception, so a null inner exception throws from inside this handler.
-                this.util.DebugMessage(ex.InnerException.Message);
+                // Only request failures are caught.
+                this.util.DebugMessage(ex.Message);
                 return false;
             }
         }

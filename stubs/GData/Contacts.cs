@@ -88,7 +88,7 @@ namespace Google.GData.Contacts
         public Uri Uri { get; set; }
 
         /// <summary>
-        /// At most this many entries are returned; 0 sets no limit.
+        /// At most this many entries are returned; 0 leaves the server's default page.
         /// </summary>
         public int NumberToRetrieve { get; set; }
 
@@ -116,6 +116,11 @@ namespace Google.GData.Contacts
             RequestFactory = new GDataRequestFactory();
         }
 
+        /// <summary>
+        /// How many entries the server returns when a query sets no number.
+        /// </summary>
+        internal const int DEFAULT_PAGE = 25;
+
         public GDataRequestFactory RequestFactory { get; private set; }
 
         public ContactsFeed Query(ContactsQuery query)
@@ -126,7 +131,7 @@ namespace Google.GData.Contacts
                 ContactsFeed feed = new ContactsFeed(query.Uri.ToString(), this);
                 foreach (ContactEntry stored in account.Contacts)
                 {
-                    if (query.NumberToRetrieve > 0 && feed.Entries.Count >= query.NumberToRetrieve)
+                    if (feed.Entries.Count >= (query.NumberToRetrieve > 0 ? query.NumberToRetrieve : DEFAULT_PAGE))
                         break;
                     feed.Entries.Add(HandOut(account, stored));
                 }
@@ -186,10 +191,13 @@ namespace Google.GData.Contacts
         }
 
         /// <summary>
-        /// Stores the stream as the photo of the contact whose PhotoUri is uri.
+        /// Stores the stream as the photo of the contact whose PhotoUri is uri; the content type must
+        /// be an image's.
         /// </summary>
         public void StreamSend(Uri uri, Stream stream, GDataRequestType type, string strContentType, string strSlug)
         {
+            if (strContentType == null || !strContentType.StartsWith("image/"))
+                throw new GDataRequestException("Unsupported content type: " + strContentType);
             lock (GDataServer.Lock)
             {
                 GDataServer.Account account = GDataServer.GetAccount(Owner(uri, "media"));
