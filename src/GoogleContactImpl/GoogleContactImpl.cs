@@ -12,6 +12,8 @@ using Google.Picasa;
 
 namespace GoogleContactPlugin.GoogleContactImpl
 {
+    using ErrorMessage = GoogleContactMessages.ErrorMessage;
+
     /// <summary>
     /// Builds a new, unsaved contact and hands back its temporary URI; the real URI only exists
     /// after the contact is saved.
@@ -533,7 +535,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
         private GoogleContactPlugin.GoogleContactUtility.Utility util;
 
-        private ulong lastErrorCode;
+        private ErrorMessage lastErrorCode;
         private Feed<Google.Contacts.Group> m_rGroup;
         private ContactsRequest m_crContactRequest;
 
@@ -558,7 +560,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
             contactURIList = new System.Collections.ArrayList();
             util = new GoogleContactPlugin.GoogleContactUtility.Utility();
-            lastErrorCode = 0;
+            lastErrorCode = ErrorMessage.MSG_NO_ERROR;
         }
 
         /// <summary>
@@ -582,7 +584,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 if (authentication == null)
                 {
                     // failed to login
-                    lastErrorCode = 2;
+                    lastErrorCode = ErrorMessage.MSG_INVALID_USERNAME_OR_PASSWORD;
                     return false;
                 }
                 #endregion
@@ -592,7 +594,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 if (!contactEditor.LoginPicasa(strMailAddress, strPassword))
                 {
                     // failed to connect google picasa
-                    lastErrorCode = 18;
+                    lastErrorCode = ErrorMessage.MSG_PICASA_NOT_ACTIVED;
                     return false;
                 }
 
@@ -611,13 +613,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             catch (AuthenticationException)
             {
-                lastErrorCode = 2;
+                lastErrorCode = ErrorMessage.MSG_INVALID_USERNAME_OR_PASSWORD;
                 return false;
             }
             catch (Exception)
             {
 
-                lastErrorCode = 1;
+                lastErrorCode = ErrorMessage.MSG_CONNECT_ERROR;
                 return false;
             }
             return true;
@@ -650,7 +652,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     strURI = "";
                     updatetime = new DateTime(0);
-                    lastErrorCode = 5;
+                    lastErrorCode = ErrorMessage.MSG_GET_URI_ERROR;
                     // index out of bound
                     return false;
                 }
@@ -662,7 +664,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             catch (Google.GData.Client.AuthenticationException)
             {
                 strURI = "";
-                lastErrorCode = 5;
+                lastErrorCode = ErrorMessage.MSG_GET_URI_ERROR;
                 updatetime = new DateTime(0);
 
                 return false;
@@ -671,7 +673,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             catch (Exception)
             {
                 strURI = "";
-                lastErrorCode = 5;
+                lastErrorCode = ErrorMessage.MSG_GET_URI_ERROR;
                 updatetime = new DateTime(0);
                 return false;
             }
@@ -692,7 +694,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 12;
+                lastErrorCode = ErrorMessage.MSG_ADD_CONTACT_ERROR;
                 return false;
             }
 
@@ -725,7 +727,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 6;
+                lastErrorCode = ErrorMessage.MSG_OPEN_CONTACT_ERROR;
                 return false;
             }
         }
@@ -779,7 +781,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 8;
+                lastErrorCode = ErrorMessage.MSG_SAVING_CONTACT_ERROR;
                 return false;
             }
 
@@ -816,7 +818,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 13;
+                lastErrorCode = ErrorMessage.MSG_DELETE_CONTACT_ERROR;
                 return false;
 
             }
@@ -829,7 +831,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             bool bIsRemoved = contactEditor.RemoveEditingContact(strURI);
             if (!bIsRemoved)
             {
-                lastErrorCode = 19;
+                lastErrorCode = ErrorMessage.MSG_CLOSE_CONTACT_ERROR;
             }
             return bIsRemoved;
         }
@@ -858,7 +860,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 19;
+                lastErrorCode = ErrorMessage.MSG_CLOSE_CONTACT_ERROR;
                 return false;
             }
         }
@@ -872,7 +874,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 7;
+                lastErrorCode = ErrorMessage.MSG_SETTING_CONTACT_ERROR;
                 return false;
             }
         }
@@ -885,7 +887,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 7;
+                lastErrorCode = ErrorMessage.MSG_SETTING_CONTACT_ERROR;
                 return false;
             }
         }
@@ -909,7 +911,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 4;
+                lastErrorCode = ErrorMessage.MSG_GET_CONTACTID_ERROR;
                 return false;
             }
         }
@@ -933,7 +935,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 7;
+                lastErrorCode = ErrorMessage.MSG_SETTING_CONTACT_ERROR;
                 return false;
             }
         }
@@ -961,7 +963,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 7;
+                lastErrorCode = ErrorMessage.MSG_SETTING_CONTACT_ERROR;
                 return false;
             }
         }
@@ -984,7 +986,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 7;
+                lastErrorCode = ErrorMessage.MSG_SETTING_CONTACT_ERROR;
                 return false;
             }
 
@@ -1030,7 +1032,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             else
             {
                 util.DebugMessage("GetContactStringField 1b");
-                lastErrorCode = 9;
+                lastErrorCode = ErrorMessage.MSG_GETTNG_CONTACT_ERROR;
                 return false;
             }
 
@@ -1076,14 +1078,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
             else
             {
-                lastErrorCode = 9;
+                lastErrorCode = ErrorMessage.MSG_GETTNG_CONTACT_ERROR;
                 return false;
             }
         }
 
         public void GetLastErrorCode(out ulong errorCodeID)
         {
-            errorCodeID = lastErrorCode;
+            errorCodeID = (ulong)lastErrorCode;
         }
 
         //// Test code
