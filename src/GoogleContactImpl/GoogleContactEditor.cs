@@ -906,13 +906,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         }
                         if (strGID != null)
                         {
-                            bool bExist = false;
-                            if (bExist == false)
-                            {
-                                GroupMembership gm = new GroupMembership();
-                                gm.HRef = strGID;
-                                contactEntry.GroupMembership.Add(gm);
-                            }
+                            GroupMembership gm = new GroupMembership();
+                            gm.HRef = strGID;
+                            contactEntry.GroupMembership.Add(gm);
                         }
                     }
                     else
@@ -932,15 +928,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         }
                         if (strGroupID != null)
                         {
-                            bool bExist = false;
-
-                            if (bExist == false)
-                            {
-                                GroupMembership gm = new GroupMembership();
-                                gm.HRef = strGroupID;
-                                contactEntry.GroupMembership.Add(gm);
-                            }
-
+                            GroupMembership gm = new GroupMembership();
+                            gm.HRef = strGroupID;
+                            contactEntry.GroupMembership.Add(gm);
                         }
                         else
                         {
@@ -3047,8 +3037,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             else
             {
                 ContactEntry contactEntry = editingContact.GetContactEntry();
-                // Each case that reads uIndex assigns it again before use.
-                ulong uIndex = googleContactFieldID*16;
+                ulong uIndex = 0;
                 switch ((GoogleContactFieldID)googleContactFieldID)
                 {
                     case GoogleContactFieldID.GoogleContact_Name:
@@ -3987,8 +3976,6 @@ namespace GoogleContactPlugin.GoogleContactImpl
         {
             if (strURLCOM == null || strURLCOM.Length == 0)
                 return false;
-            // Keys are compared as stored.
-            strURLCOM.ToUpper();
 
             bool bSucced = false;
             if (bFrontSide == true)

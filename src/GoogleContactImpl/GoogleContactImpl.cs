@@ -248,8 +248,6 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// </summary>
         private bool URL2ID(string strURL, ref string strUserID, ref string strAlbumID, ref string strPhotoID)
         {
-            // The result of ToLower is discarded, so the prefix match is case-sensitive.
-            strURL.ToLower();
             int nFindString = strURL.IndexOf("https://picasaweb.google.com/data/media/api/user/");
             if (nFindString >= 0)
             {
@@ -517,9 +515,6 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
         private IGoogleContactOpener contactOpener;
 
-
-
-        private ContactsFeed contactsFeed;
 
         /// <summary>
         /// These flags let the URI list and the contact pool be fetched once and reused. A save or
@@ -1064,7 +1059,6 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
         public bool GetContactDateTimeField(string strURI, ulong googleFieldID, out System.DateTime out_timeValue)
         {
-            string l_rValue = "";
             bool bSucceed;
             System.DateTime l_dtTime;
             l_dtTime = new System.DateTime();
@@ -1094,7 +1088,6 @@ namespace GoogleContactPlugin.GoogleContactImpl
             LogOn("test.user@mail.example", "<password>");
             string strURI = "";
             string strNewURI = "";
-            string strSecondURI = "";
 
             // test count
             int nCount;
@@ -1112,8 +1105,6 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
             // 2 test set contact field
             SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Notes, "note");
-
-            string strResult = "";
 
             // test 3: add related field like (work,e-mail)
             SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Work_EMail, "GoogleContact_Work_EMail@mail.example");
