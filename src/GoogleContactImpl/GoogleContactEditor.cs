@@ -1458,8 +1458,8 @@ namespace GoogleContactPlugin.GoogleContactImpl
             {
                 if (nIdx < contactEntry.Websites.Count)
                 {
-                    ((Website)contactEntry.Websites[nIdx]).Href = strFieldValue ;
-                    ((Website)contactEntry.Websites[nIdx]).Rel = this.GetRelByField(fid);
+                    contactEntry.Websites[nIdx].Href = strFieldValue ;
+                    contactEntry.Websites[nIdx].Rel = this.GetRelByField(fid);
                 }
                 else
                 {
@@ -1836,7 +1836,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipPostalAddress(
                                     contactEntry,
                                     "http://schemas.google.com/g/2005#work",
-                                    (uint)uIndex, strFieldValue))
+                                    uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
@@ -1856,7 +1856,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipPostalAddress(
                                     contactEntry,
                                             "http://schemas.google.com/g/2005#home",
-                                            (uint)uIndex, strFieldValue))
+                                            uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
@@ -1909,7 +1909,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipPhoneNumber(
                                     contactEntry,
                                             "http://schemas.google.com/g/2005#work",
-                                            (uint)uIndex, strFieldValue))
+                                            uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
@@ -1932,7 +1932,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipPhoneNumber(
                                     contactEntry,
                                             "http://schemas.google.com/g/2005#home",
-                                            (uint)uIndex, strFieldValue))
+                                            uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
@@ -1955,7 +1955,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipPhoneNumber(
                                     contactEntry,
                                    "http://schemas.google.com/g/2005#work_fax",
-                                   (uint)uIndex, strFieldValue))
+                                   uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
@@ -1978,7 +1978,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipPhoneNumber(
                                     contactEntry,
                                     "http://schemas.google.com/g/2005#home_fax",
-                                    (uint)uIndex, strFieldValue))
+                                    uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
@@ -2002,7 +2002,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipPhoneNumber(
                                     contactEntry,
                                     "http://schemas.google.com/g/2005#mobile",
-                                    (uint)uIndex, strFieldValue))
+                                    uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
@@ -2039,7 +2039,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipEmail(
                                    contactEntry,
                                  "http://schemas.google.com/g/2005#work",
-                                 (uint)uIndex, strFieldValue))
+                                 uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
@@ -2059,7 +2059,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipEmail(
                                    contactEntry,
                                  "http://schemas.google.com/g/2005#home",
-                                 (uint)uIndex, strFieldValue))
+                                 uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
@@ -2093,7 +2093,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipWeb(
                                     contactEntry,
                                     "work",
-                                    (uint)uIndex, strFieldValue))
+                                    uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
@@ -2114,7 +2114,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             if (!UpdateSpecifiedRelationshipWeb(
                                   contactEntry,
                                  "home-page",
-                                 (uint)uIndex, strFieldValue))
+                                 uIndex, strFieldValue))
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
