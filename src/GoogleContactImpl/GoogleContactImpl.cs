@@ -569,11 +569,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
             // true : pass ; false: failed
             try
             {
-                // Step 1: login into the google mail with an account: default uri is https
+                // login into the google mail with an account: default uri is https
                 googleConnector = new GoogleConnector(this.contactsService, strMailAddress);
                 contactOpener = new GoogleContactOpener(googleConnector);
-                // Step 2: 
-                #region foriegn
                 contactsService.setUserCredentials(strMailAddress, strPassword);
                 string authentication = contactsService.QueryAuthenticationToken();
                 if (authentication == null)
@@ -582,7 +580,6 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     lastErrorCode = ErrorMessage.MSG_INVALID_USERNAME_OR_PASSWORD;
                     return false;
                 }
-                #endregion
 
                 // Contact sign-in alone is not enough; failing to open the photo album fails the
                 // whole logon.
@@ -676,7 +673,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
         public bool CreateContact(out string strURI)
         {
-            //step 1: get new contact, and store it in contact editor
+            // get new contact, and store it in contact editor
             strURI = "";
             string aURI = "";
             IGoogleContact newContact = new GoogleContact();
@@ -788,7 +785,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// </summary>
         public bool DeleteContact(string strURI)
         {
-            // step 1: if the target contact is currently opened, clear its photo fields and remove it from the table of editing contacts
+            // if the target contact is currently opened, clear its photo fields and remove it from the table of editing contacts
             if (this.OpenContactByURI(strURI))
             {
                 string strData = "";
@@ -796,7 +793,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 SetContactStringField(strURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_PIC_ID_BACK, strData);
                 this.CloseContact(strURI);
             }
-            // step 2: just remove the contact
+            // then remove the contact
             bool bIsRemoved = contactRemover.RemoveContact(strURI);
             if (bIsRemoved)
             {
@@ -1103,10 +1100,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
             #region add some field
             SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Last_Name, "TestFamily");
 
-            // 2 test set contact field
+            // test set contact field
             SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Notes, "note");
 
-            // test 3: add related field like (work,e-mail)
+            // test add related field like (work,e-mail)
             SetContactStringField(strNewURI, (ulong)GoogleContact.GoogleContactFieldID.GoogleContact_Work_EMail, "GoogleContact_Work_EMail@mail.example");
            
             #endregion
