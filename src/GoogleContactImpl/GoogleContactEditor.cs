@@ -147,7 +147,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     }
                 }
 
-                int nPhoneIdx = 0;
+                int nEntryIdx = 0;
                 foreach (PhoneNumber pNum in contactEntry.Phonenumbers)
                 {
                     WCFieldCateID fieldID = WCFieldCateID.Null;
@@ -189,7 +189,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     // Unknown phone rels and empty numbers are skipped without using a card slot.
                     if (fieldID != WCFieldCateID.Null && pNum.Value != null)
                     {
-                        WSField wsField = rCard.Phone[nPhoneIdx];
+                        WSField wsField = rCard.Phone[nEntryIdx];
                         if (wsField != null)
                         {
                             wsField.ChangeFieldID(WSField.GetFieldID(fieldID));
@@ -201,12 +201,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             rCard.Phone.Add(wsFieldNew);
                         }
                         
-                        nPhoneIdx++;
+                        nEntryIdx++;
                     }
 
                 }
 
-                nPhoneIdx = 0;
+                nEntryIdx = 0;
                 foreach (Website web in contactEntry.Websites)
                 {
                     WCFieldCateID fieldID = WCFieldCateID.Null;
@@ -234,7 +234,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                     if (fieldID != WCFieldCateID.Null && web.Href != null)
                     {
-                        WSField wsField = rCard.Web[nPhoneIdx];
+                        WSField wsField = rCard.Web[nEntryIdx];
                         if (wsField != null)
                         {
                             wsField.ChangeFieldID(WSField.GetFieldID(fieldID));
@@ -245,12 +245,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             WSField wsFieldNew = new WSField(WSField.GetFieldID(fieldID), web.Href);
                             rCard.Web.Add(wsFieldNew);
                         }
-                        nPhoneIdx++;
+                        nEntryIdx++;
                     }
 
                 }
 
-                nPhoneIdx = 0;
+                nEntryIdx = 0;
                 foreach (EMail email in contactEntry.Emails)
                 {
                     WCFieldCateID fieldID = WCFieldCateID.Null;
@@ -276,7 +276,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     {
                         if (email.Address != null)
                         {
-                            WSField wsField = rCard.EMail[nPhoneIdx];
+                            WSField wsField = rCard.EMail[nEntryIdx];
                             if (wsField != null)
                             {
                                 wsField.ChangeFieldID(WSField.GetFieldID(fieldID));
@@ -287,12 +287,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 WSField wsFieldNew = new WSField(WSField.GetFieldID(fieldID), email.Address);
                                 rCard.EMail.Add(wsFieldNew);
                             }
-                            nPhoneIdx++;
+                            nEntryIdx++;
                         }
                     }
                 }
 
-                nPhoneIdx = 0;
+                nEntryIdx = 0;
                 foreach (IMAddress ims in contactEntry.IMs)
                 {
                     WCFieldCateID fieldID = WCFieldCateID.Null;
@@ -332,7 +332,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     {
                         if (ims.Value != null)
                         {
-                            WSField wsField = rCard.Ims[nPhoneIdx];
+                            WSField wsField = rCard.Ims[nEntryIdx];
                             if (wsField != null)
                             {
                                 wsField.ChangeFieldID(WSField.GetFieldID(fieldID));
@@ -343,12 +343,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 WSField wsFieldNew = new WSField(WSField.GetFieldID(fieldID), ims.Value);
                                 rCard.Ims.Add(wsFieldNew);
                             }
-                            nPhoneIdx++;
+                            nEntryIdx++;
                         }
                     }
                 }
 
-                nPhoneIdx = 0;
+                nEntryIdx = 0;
                 foreach (StructuredPostalAddress addr in contactEntry.PostalAddresses)
                 {
 
@@ -375,7 +375,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (fieldID != WCFieldCateID.Null)
                     {
                         // Addresses with an unknown or missing Rel are skipped.
-                        WSField wsField = rCard.Address[nPhoneIdx];
+                        WSField wsField = rCard.Address[nEntryIdx];
                         if (wsField != null)
                         {
                             wsField.ChangeFieldID(WSField.GetFieldID(fieldID));
@@ -395,7 +395,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             ((WXAddressObject)wsFieldNew.GetBinInfo()).strCountry = addr.Country;   
                             rCard.Address.Add(wsFieldNew);
                         }
-                        nPhoneIdx++;
+                        nEntryIdx++;
                     }
                 }
 
@@ -461,18 +461,18 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     }
                 }
 
-                string szNone = null;
+                string strImageFile = null;
                 // The front image path goes to the card only when a download succeeded.
-                GetCardImage(true, contactEntry, ref szNone);
-                if (szNone != null && szNone.Length > 0)
+                GetCardImage(true, contactEntry, ref strImageFile);
+                if (strImageFile != null && strImageFile.Length > 0)
                 {
-                    rCard.UpdateImage(szNone, WSCard.CardImageType.FrontImage);
+                    rCard.UpdateImage(strImageFile, WSCard.CardImageType.FrontImage);
                 }
-                szNone = null;
-                GetCardImage(false, contactEntry, ref szNone);
-                if (szNone != null && szNone.Length > 0)
+                strImageFile = null;
+                GetCardImage(false, contactEntry, ref strImageFile);
+                if (strImageFile != null && strImageFile.Length > 0)
                 {
-                    rCard.UpdateImage(szNone, WSCard.CardImageType.BackImage);
+                    rCard.UpdateImage(strImageFile, WSCard.CardImageType.BackImage);
                 }
                 return true;
             }
@@ -550,10 +550,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     }
                 }
 
-                // nPhoneIdx counts only phones that map to a relation, so contact slots stay
+                // nEntryIdx counts only phones that map to a relation, so contact slots stay
                 // densely filled. For example, card phones [mobile, home, work] fill slots 0 and
                 // 1.
-                int nPhoneIdx = 0;
+                int nEntryIdx = 0;
                 for (int i = 0; i < rCard.Phone.Count; i++)
                 {
                     string strCate = null;
@@ -602,9 +602,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (strCate != null)
                     {
                         PhoneNumber pNum;
-                        if (nPhoneIdx < contactEntry.Phonenumbers.Count)
+                        if (nEntryIdx < contactEntry.Phonenumbers.Count)
                         {
-                            pNum = contactEntry.Phonenumbers[nPhoneIdx];
+                            pNum = contactEntry.Phonenumbers[nEntryIdx];
                             pNum.Rel = strCate;
                             pNum.Value = rCard.Phone[i].ToString();
                         }
@@ -614,11 +614,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             pNum.Rel = strCate;
                             contactEntry.Phonenumbers.Add(pNum);
                         }
-                        nPhoneIdx++;
+                        nEntryIdx++;
                     }
                 }
 
-                nPhoneIdx = 0;
+                nEntryIdx = 0;
                 for (var i = 0; i < rCard.Web.Count; i++)
                 {
                     string strCate = null;
@@ -654,9 +654,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (strCate != null)
                     {
                         Website web;
-                        if (nPhoneIdx < contactEntry.Websites.Count)
+                        if (nEntryIdx < contactEntry.Websites.Count)
                         {
-                            web = contactEntry.Websites[nPhoneIdx];
+                            web = contactEntry.Websites[nEntryIdx];
                             web.Rel = strCate;
                             web.Href = rCard.Web[i].ToString();
                         }
@@ -667,11 +667,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             web.Href = rCard.Web[i].ToString();
                             contactEntry.Websites.Add(web);
                         }
-                        nPhoneIdx++;
+                        nEntryIdx++;
                     }
                 }
 
-                nPhoneIdx = 0;
+                nEntryIdx = 0;
                 for (var i = 0; i < rCard.EMail.Count; i++)
                 {
                     string strCate = null;
@@ -693,9 +693,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (strCate != null)
                     {
                         EMail email;
-                        if (nPhoneIdx < contactEntry.Emails.Count)
+                        if (nEntryIdx < contactEntry.Emails.Count)
                         {
-                            email = contactEntry.Emails[nPhoneIdx];
+                            email = contactEntry.Emails[nEntryIdx];
                             email.Rel = strCate;
                             email.Address = rCard.EMail[i].ToString();
                         }
@@ -705,11 +705,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             email.Rel = strCate;
                             contactEntry.Emails.Add(email);
                         }
-                        nPhoneIdx++;
+                        nEntryIdx++;
                     }
                 }
 
-                nPhoneIdx = 0;
+                nEntryIdx = 0;
                 for (var i = 0; i < rCard.Ims.Count; i++)
                 {
                     string strCate = null;
@@ -747,9 +747,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (strCate != null)
                     {
                         IMAddress im;
-                        if (nPhoneIdx < contactEntry.IMs.Count)
+                        if (nEntryIdx < contactEntry.IMs.Count)
                         {
-                            im = contactEntry.IMs[nPhoneIdx];
+                            im = contactEntry.IMs[nEntryIdx];
                             im.Protocol = strCate;
                             // IM entries carry the service in Protocol. Rel is always "other".
                             im.Rel = "http://schemas.google.com/g/2005#other";
@@ -762,11 +762,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             im.Rel = "http://schemas.google.com/g/2005#other";
                             contactEntry.IMs.Add(im);
                         }
-                        nPhoneIdx++;
+                        nEntryIdx++;
                     }
                 }
 
-                nPhoneIdx = 0;
+                nEntryIdx = 0;
                 for (var i = 0; i < rCard.Address.Count; i++)
                 {
                     string strCate = null;
@@ -788,9 +788,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (strCate != null)
                     {
                         StructuredPostalAddress addr;
-                        if (nPhoneIdx < contactEntry.PostalAddresses.Count)
+                        if (nEntryIdx < contactEntry.PostalAddresses.Count)
                         {
-                            addr = contactEntry.PostalAddresses[nPhoneIdx];
+                            addr = contactEntry.PostalAddresses[nEntryIdx];
                             addr.Rel = strCate;
                             addr.Street = ((WXAddressObject)rCard.Address[i].GetBinInfo()).Street;
                             addr.City = ((WXAddressObject)rCard.Address[i].GetBinInfo()).city;
@@ -815,7 +815,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             addr.Rel = strCate;
                             contactEntry.PostalAddresses.Add(addr);
                         }
-                        nPhoneIdx++;
+                        nEntryIdx++;
                     }
                 }
 
@@ -1466,10 +1466,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     // An empty value past the end adds nothing, so blank slots are not created.
                     if (strFieldValue == null || strFieldValue.Length == 0)
                         return true;
-                    Website pNum = new Website();
-                    pNum.Href = strFieldValue;
-                    pNum.Rel = this.GetRelByField(fid);
-                    contactEntry.Websites.Add(pNum);
+                    Website web = new Website();
+                    web.Href = strFieldValue;
+                    web.Rel = this.GetRelByField(fid);
+                    contactEntry.Websites.Add(web);
                 }
                 return true;
             }
@@ -1493,10 +1493,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 {
                     if (strFieldValue == null || strFieldValue.Length == 0)
                         return true;
-                    IMAddress pNum = new IMAddress(strFieldValue);
-                    pNum.Rel = "http://schemas.google.com/g/2005#other";
-                    pNum.Protocol = this.GetIMSProtocolByField(fid);
-                    contactEntry.IMs.Add(pNum);
+                    IMAddress im = new IMAddress(strFieldValue);
+                    im.Rel = "http://schemas.google.com/g/2005#other";
+                    im.Protocol = this.GetIMSProtocolByField(fid);
+                    contactEntry.IMs.Add(im);
                 }
                 return true;
             }
@@ -1519,9 +1519,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     {
                         if (strFieldValue == null || strFieldValue.Length == 0)
                             return true;
-                        EMail pNum = new EMail(strFieldValue);
-                        pNum.Rel = this.GetRelByField(fid);
-                        contactEntry.Emails.Add(pNum);
+                        EMail email = new EMail(strFieldValue);
+                        email.Rel = this.GetRelByField(fid);
+                        contactEntry.Emails.Add(email);
                     }
                     return true;
                 }
