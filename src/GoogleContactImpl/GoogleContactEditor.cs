@@ -1383,14 +1383,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// </summary>
         private string GetRelByField(GoogleContactFieldID fid)
         {
-            int fid2 = (int)fid;
+            int nBaseID = (int)fid;
             // Rounds the id down to a multiple of 16, so every numbered variant maps to the same
             // relation as its base. For example, an id of 0x53 becomes 0x50. The low four bits
             // carry the position, not the relation.
-            fid2 = (fid2 / 16) * 16;
+            nBaseID = (nBaseID / 16) * 16;
             string retVal = "";
             
-            switch ((GoogleContactFieldID)(fid2))
+            switch ((GoogleContactFieldID)(nBaseID))
             {
                 case GoogleContactFieldID.GoogleContact_Other_Address: //AddressCate_Other
                 case GoogleContactFieldID.GoogleContact_Other_Phone: //Phone
@@ -2792,36 +2792,36 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// strValue in from the key up to its closing '*'. If the key or its '*' is missing,
         /// strValue is appended at the end.
         /// </summary>
-        private void ReplaceValue(ref string strURLCOM, string strKey, string strValue)
+        private void ReplaceValue(ref string strCusValue, string strKey, string strValue)
         {
-            if (strURLCOM == null || strURLCOM.Length == 0)
+            if (strCusValue == null || strCusValue.Length == 0)
             {
                 // An empty or null value has no segments yet, so the new segment becomes the whole
                 // value. This is why callers may start from null and still read Length afterwards.
-                strURLCOM = strValue;
+                strCusValue = strValue;
             }
             else
             {
 
 
-                int nFindEccIDx = strURLCOM.IndexOf(strKey);
-                if (nFindEccIDx >= 0)
+                int nKeyIdx = strCusValue.IndexOf(strKey);
+                if (nKeyIdx >= 0)
                 {
-                    int nFindEndSign = strURLCOM.IndexOf("*", nFindEccIDx);
-                    if (nFindEndSign > 0)
+                    int nEndIdx = strCusValue.IndexOf("*", nKeyIdx);
+                    if (nEndIdx > 0)
                     {
                         // The head before the key is kept, strValue replaces the key, the old id
                         // and its '*', and the tail is taken from past that '*'.
-                        strURLCOM = strURLCOM.Substring(0, nFindEccIDx) + strValue + strURLCOM.Substring(nFindEndSign + 1, strURLCOM.Length - nFindEndSign - 1);
+                        strCusValue = strCusValue.Substring(0, nKeyIdx) + strValue + strCusValue.Substring(nEndIdx + 1, strCusValue.Length - nEndIdx - 1);
                     }
                     else
                     {
-                        strURLCOM += strValue;
+                        strCusValue += strValue;
                     }
                 }
                 else
                 {
-                    strURLCOM += strValue;
+                    strCusValue += strValue;
                 }
             }
         }
@@ -2848,7 +2848,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// album. The other side's segments are left untouched, so the value may still be non-empty
         /// afterwards.
         /// </summary>
-        private void ClearCusValue(ref string strURLCOM, bool bFrontSide, ref string strAlbumID, ref string strPhotoID)
+        private void ClearCusValue(ref string strCusValue, bool bFrontSide, ref string strAlbumID, ref string strPhotoID)
         {
             string strAlbumKey = null;
             string strPhotoKey = null;
@@ -2865,30 +2865,30 @@ namespace GoogleContactPlugin.GoogleContactImpl
             }
 
             // Keys are matched case-sensitively, exactly as SetIDtoCusValue writes them.
-            int nFindEccIDx = strURLCOM.IndexOf(strAlbumKey);
+            int nAlbumKeyIdx = strCusValue.IndexOf(strAlbumKey);
 
-            if (nFindEccIDx >= 0)
+            if (nAlbumKeyIdx >= 0)
             {
-                int nFindEndSign = strURLCOM.IndexOf("*", nFindEccIDx);
-                if (nFindEndSign >= nFindEccIDx)
+                int nEndIdx = strCusValue.IndexOf("*", nAlbumKeyIdx);
+                if (nEndIdx >= nAlbumKeyIdx)
                 {
-                    int nLocat = nFindEccIDx + strAlbumKey.Length;
-                    strAlbumID = strURLCOM.Substring(nLocat, nFindEndSign - nLocat);
+                    int nIDIdx = nAlbumKeyIdx + strAlbumKey.Length;
+                    strAlbumID = strCusValue.Substring(nIDIdx, nEndIdx - nIDIdx);
                     // The removed length includes the closing '*'. For example, "&FAID=a1*" at
                     // position 0 removes 9 characters.
-                    RemoveString(ref strURLCOM, nFindEccIDx, nFindEndSign - nFindEccIDx + 1);
+                    RemoveString(ref strCusValue, nAlbumKeyIdx, nEndIdx - nAlbumKeyIdx + 1);
                 }
             }
-            int nFindEccIDxPhoto = strURLCOM.IndexOf(strPhotoKey);
+            int nPhotoKeyIdx = strCusValue.IndexOf(strPhotoKey);
 
-            if (nFindEccIDxPhoto >= 0)
+            if (nPhotoKeyIdx >= 0)
             {
-                int nFindEndSign = strURLCOM.IndexOf("*", nFindEccIDxPhoto);
-                if (nFindEndSign >= nFindEccIDxPhoto)
+                int nEndIdx = strCusValue.IndexOf("*", nPhotoKeyIdx);
+                if (nEndIdx >= nPhotoKeyIdx)
                 {
-                    int nLocat = nFindEccIDxPhoto + strPhotoKey.Length;
-                    strPhotoID = strURLCOM.Substring(nLocat, nFindEndSign - nLocat);
-                    RemoveString(ref strURLCOM, nFindEccIDxPhoto, nFindEndSign - nFindEccIDxPhoto + 1);
+                    int nIDIdx = nPhotoKeyIdx + strPhotoKey.Length;
+                    strPhotoID = strCusValue.Substring(nIDIdx, nEndIdx - nIDIdx);
+                    RemoveString(ref strCusValue, nPhotoKeyIdx, nEndIdx - nPhotoKeyIdx + 1);
                 }
             }
         }
@@ -2898,7 +2898,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// CusValueToID reads them back by key, so their order in the string does not matter to the
         /// reader.
         /// </summary>
-        private void SetIDtoCusValue(ref string strURLCOM, bool bFrontSide, string strAlbumID, string strPhotoID)
+        private void SetIDtoCusValue(ref string strCusValue, bool bFrontSide, string strAlbumID, string strPhotoID)
         {
             string strAlbumKey = null;
             string strPhotoKey = null;
@@ -2915,7 +2915,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 strAlbumKey = "&BAID=";
                 strAlbumKeyFull = strAlbumKey + strAlbumID + "*";
             }
-            ReplaceValue(ref strURLCOM, strAlbumKey, strAlbumKeyFull);
+            ReplaceValue(ref strCusValue, strAlbumKey, strAlbumKeyFull);
 
 
             if (bFrontSide == true)
@@ -2928,7 +2928,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 strPhotoKey = "&BPID=";
                 strPhotoKeyFull = strPhotoKey + strPhotoID + "*";
             }
-            ReplaceValue(ref strURLCOM, strPhotoKey, strPhotoKeyFull);
+            ReplaceValue(ref strCusValue, strPhotoKey, strPhotoKeyFull);
 
         }
         public bool GetGoogleContactUri(string strURI, UInt64 googleContactFieldID, ref Uri uriphoto)
@@ -3972,66 +3972,66 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// closing '*'. The photo id is looked for only after the album id was found. A value with
         /// an album segment but no photo segment returns false, with strAlbumID already set.
         /// </summary>
-        private bool CusValueToID(string strURLCOM, bool bFrontSide, ref string strAlbumID, ref string strPhotoID)
+        private bool CusValueToID(string strCusValue, bool bFrontSide, ref string strAlbumID, ref string strPhotoID)
         {
-            if (strURLCOM == null || strURLCOM.Length == 0)
+            if (strCusValue == null || strCusValue.Length == 0)
                 return false;
 
             bool bSucced = false;
             if (bFrontSide == true)
             {
-                int nFindEccIDx = strURLCOM.IndexOf("&FAID=");
-                if (nFindEccIDx >= 0)
+                int nAlbumKeyIdx = strCusValue.IndexOf("&FAID=");
+                if (nAlbumKeyIdx >= 0)
                 {
-                    int nFindEndSign = strURLCOM.IndexOf("*", nFindEccIDx);
-                    if (nFindEndSign >= nFindEccIDx)
+                    int nEndIdx = strCusValue.IndexOf("*", nAlbumKeyIdx);
+                    if (nEndIdx >= nAlbumKeyIdx)
                     {
-                        int nLocat = nFindEccIDx + "&FAID=".Length;
+                        int nIDIdx = nAlbumKeyIdx + "&FAID=".Length;
                         // The id is the text between the end of the key and the next '*'. For
                         // example, "&FAID=a1*" yields "a1".
-                        strAlbumID = strURLCOM.Substring(nLocat, nFindEndSign - nLocat);
+                        strAlbumID = strCusValue.Substring(nIDIdx, nEndIdx - nIDIdx);
                         bSucced = true;
                     }
                 }
                 if (bSucced == false)
                     return bSucced;
 
-                int nFindEccIDxPhoto = strURLCOM.IndexOf("&FPID=");
-                if (nFindEccIDxPhoto >= 0)
+                int nPhotoKeyIdx = strCusValue.IndexOf("&FPID=");
+                if (nPhotoKeyIdx >= 0)
                 {
-                    int nFindEndSign = strURLCOM.IndexOf("*", nFindEccIDxPhoto);
-                    if (nFindEndSign >= nFindEccIDxPhoto)
+                    int nEndIdx = strCusValue.IndexOf("*", nPhotoKeyIdx);
+                    if (nEndIdx >= nPhotoKeyIdx)
                     {
-                        int nLocat = nFindEccIDxPhoto + "&FPID=".Length;
-                        strPhotoID = strURLCOM.Substring(nLocat, nFindEndSign - nLocat);
+                        int nIDIdx = nPhotoKeyIdx + "&FPID=".Length;
+                        strPhotoID = strCusValue.Substring(nIDIdx, nEndIdx - nIDIdx);
                         return true;
                     }
                 }
             }
             else
             {
-                int nFindEccIDx = strURLCOM.IndexOf("&BAID=");
-                if (nFindEccIDx >= 0)
+                int nAlbumKeyIdx = strCusValue.IndexOf("&BAID=");
+                if (nAlbumKeyIdx >= 0)
                 {
-                    int nFindEndSign = strURLCOM.IndexOf("*", nFindEccIDx);
-                    if (nFindEndSign >= nFindEccIDx)
+                    int nEndIdx = strCusValue.IndexOf("*", nAlbumKeyIdx);
+                    if (nEndIdx >= nAlbumKeyIdx)
                     {
-                        int nLocat = nFindEccIDx + "&BAID=".Length;
-                        strAlbumID = strURLCOM.Substring(nLocat, nFindEndSign - nLocat);
+                        int nIDIdx = nAlbumKeyIdx + "&BAID=".Length;
+                        strAlbumID = strCusValue.Substring(nIDIdx, nEndIdx - nIDIdx);
                         bSucced = true;
                     }
                 }
                 if (bSucced == false)
                     return bSucced;
 
-                int nFindEccIDxPhoto = strURLCOM.IndexOf("&BPID=");
-                if (nFindEccIDxPhoto >= 0)
+                int nPhotoKeyIdx = strCusValue.IndexOf("&BPID=");
+                if (nPhotoKeyIdx >= 0)
                 {
-                    int nFindEndSign = strURLCOM.IndexOf("*", nFindEccIDxPhoto);
-                    if (nFindEndSign >= nFindEccIDxPhoto)
+                    int nEndIdx = strCusValue.IndexOf("*", nPhotoKeyIdx);
+                    if (nEndIdx >= nPhotoKeyIdx)
                     {
-                        int nLocat = nFindEccIDxPhoto + "&BPID=".Length;
-                        strPhotoID = strURLCOM.Substring(nLocat, nFindEndSign - nLocat);
+                        int nIDIdx = nPhotoKeyIdx + "&BPID=".Length;
+                        strPhotoID = strCusValue.Substring(nIDIdx, nEndIdx - nIDIdx);
                         return true;
                     }
                 }
