@@ -65,7 +65,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// Returns false when no contact is open under strURI. Only the photo field id causes a
         /// request.
         /// </summary>
-        public bool SetContactPhotoField(ContactsService constactservice, string strURI, UInt64 googleFieldID, string stfFileName)
+        public bool SetContactPhotoField(ContactsService contactsService, string strURI, UInt64 googleFieldID, string stfFileName)
         {
             IGoogleContact editingContact = new GoogleContact();
 
@@ -79,7 +79,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     Uri photoUri = contactEntry.PhotoUri;
                     GDataRequestType type = GDataRequestType.Update;
                     using (Stream photoStream = File.OpenRead(stfFileName))
-                        constactservice.StreamSend(photoUri, photoStream, type, "image/jpeg", stfFileName);
+                        contactsService.StreamSend(photoUri, photoStream, type, "image/jpeg", stfFileName);
                 }            
                 return true;
             }
@@ -484,7 +484,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// appended. Contact entries beyond what the card supplies are left as they were. rGroup
         /// may be replaced with a refreshed feed when a new group is created.
         /// </summary>
-        public bool SetContactByCard(string strURI, ref WSCard rCard, ref Feed<Group> rGroup, ref ContactsRequest rContactRequset)
+        public bool SetContactByCard(string strURI, ref WSCard rCard, ref Feed<Group> rGroup, ref ContactsRequest rContactRequest)
         {
             IGoogleContact editingContact = new GoogleContact();
 
@@ -939,14 +939,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             newGroup.ExtendedProperties.Add(new Google.GData.Extensions.ExtendedProperty(item.Name, "Create by Sollano"));
                             // A missing custom group is created before the contact is linked to
                             // it.
-                            Google.Contacts.Group savedGroup = rContactRequset.Insert<Google.Contacts.Group>(new Uri("https://www.google.com/m8/feeds/groups/default/full"), newGroup);
+                            Google.Contacts.Group savedGroup = rContactRequest.Insert<Google.Contacts.Group>(new Uri("https://www.google.com/m8/feeds/groups/default/full"), newGroup);
                             if (savedGroup != null)
                             {
                                 // The short pause comes before the group feed is re-read, so the
                                 // new group is in rGroup for later cards and categories in this
                                 // loop.
                                 Thread.Sleep(500);
-                                rGroup = rContactRequset.GetGroups();
+                                rGroup = rContactRequest.GetGroups();
                                 GroupMembership gm = new GroupMembership();
                                 gm.HRef = savedGroup.Id;
                                 contactEntry.GroupMembership.Add(gm);
@@ -1004,20 +1004,20 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                 if (bRet == true && m_album!= null)
                 {
-                    string strFilePAth = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Worldcard7\\";
+                    string strFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Worldcard7\\";
         
                     // The cache folder under the local application data folder is created on first
                     // use.
-                    if (Directory.Exists(strFilePAth) == false)
-                        Directory.CreateDirectory(strFilePAth);
+                    if (Directory.Exists(strFilePath) == false)
+                        Directory.CreateDirectory(strFilePath);
      
                     // A fresh GUID file name per download means repeated reads never overwrite an
                     // image a caller may still be using.
-                    strFilePAth = strFilePAth + System.Guid.NewGuid().ToString() + ".jpg";
+                    strFilePath = strFilePath + System.Guid.NewGuid().ToString() + ".jpg";
 
-                    if (m_album.GetPhoto(strAlbumID, strPhotoID, ref strFilePAth) == true)
+                    if (m_album.GetPhoto(strAlbumID, strPhotoID, ref strFilePath) == true)
                     {
-                        strFieldGet = strFilePAth;
+                        strFieldGet = strFilePath;
                         return true;
 
                     }
@@ -3914,14 +3914,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 bRet = CusValueToID(strComment, false, ref strAlbumID, ref strPhotoID);
                             if (bRet == true && m_album != null)
                             {
-                                string strFilePAth = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Worldcard7\\";
-                                if (Directory.Exists(strFilePAth) == false)
-                                    Directory.CreateDirectory(strFilePAth);
+                                string strFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Worldcard7\\";
+                                if (Directory.Exists(strFilePath) == false)
+                                    Directory.CreateDirectory(strFilePath);
                               
-                                strFilePAth = strFilePAth + System.Guid.NewGuid().ToString() + ".jpg";
-                                if (m_album.GetPhoto(strAlbumID, strPhotoID, ref strFilePAth) == true)
+                                strFilePath = strFilePath + System.Guid.NewGuid().ToString() + ".jpg";
+                                if (m_album.GetPhoto(strAlbumID, strPhotoID, ref strFilePath) == true)
                                 {
-                                    strFieldValue = strFilePAth;
+                                    strFieldValue = strFilePath;
                                 }
                             }
                         
@@ -3977,7 +3977,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             if (strCusValue == null || strCusValue.Length == 0)
                 return false;
 
-            bool bSucced = false;
+            bool bSucceed = false;
             if (bFrontSide == true)
             {
                 int nAlbumKeyIdx = strCusValue.IndexOf("&FAID=");
@@ -3990,11 +3990,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         // The id is the text between the end of the key and the next '*'. For
                         // example, "&FAID=a1*" yields "a1".
                         strAlbumID = strCusValue.Substring(nIDIdx, nEndIdx - nIDIdx);
-                        bSucced = true;
+                        bSucceed = true;
                     }
                 }
-                if (bSucced == false)
-                    return bSucced;
+                if (bSucceed == false)
+                    return bSucceed;
 
                 int nPhotoKeyIdx = strCusValue.IndexOf("&FPID=");
                 if (nPhotoKeyIdx >= 0)
@@ -4018,11 +4018,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     {
                         int nIDIdx = nAlbumKeyIdx + "&BAID=".Length;
                         strAlbumID = strCusValue.Substring(nIDIdx, nEndIdx - nIDIdx);
-                        bSucced = true;
+                        bSucceed = true;
                     }
                 }
-                if (bSucced == false)
-                    return bSucced;
+                if (bSucceed == false)
+                    return bSucceed;
 
                 int nPhotoKeyIdx = strCusValue.IndexOf("&BPID=");
                 if (nPhotoKeyIdx >= 0)
@@ -4036,7 +4036,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     }
                 }
             }
-            return bSucced;
+            return bSucceed;
         }
 
         /// <summary>

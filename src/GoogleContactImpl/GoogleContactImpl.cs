@@ -35,7 +35,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
     /// </summary>
     class PicasaAlbum
     {
-        PicasaService m_picsaService = null;
+        PicasaService m_picasaService = null;
         string m_strUserAccount ;
         string m_strAlbumName ;
         string m_strAuth = null;
@@ -53,14 +53,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
             try
             {
-                if(m_picsaService == null)
-                    m_picsaService = new Google.GData.Photos.PicasaService("Picasaalbum Library");
-                if (m_picsaService != null)
+                if(m_picasaService == null)
+                    m_picasaService = new Google.GData.Photos.PicasaService("Picasaalbum Library");
+                if (m_picasaService != null)
                 {
-                    m_picsaService.setUserCredentials(strAccount, strPassword);
+                    m_picasaService.setUserCredentials(strAccount, strPassword);
                     // The account and album name are stored only after a token comes back, so a
                     // failed sign-in leaves the previous values in place.
-                    m_strAuth = m_picsaService.QueryAuthenticationToken();
+                    m_strAuth = m_picasaService.QueryAuthenticationToken();
                     if( m_strAuth != null )
                     {
                         m_strUserAccount = strAccount;
@@ -92,7 +92,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         {
             if (m_strUserAccount == null)
                 return 1;
-            if(m_picsaService == null)
+            if(m_picasaService == null)
                 return 1;
             if (strAlbumName == null)
                 return 1;
@@ -105,7 +105,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
             
             try
             {
-                feed = m_picsaService.Query(query);
+                feed = m_picasaService.Query(query);
             }
             catch (Exception ex)
             {
@@ -156,7 +156,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     PicasaEntry newAlbum = null;
                     try
                     {
-                        newAlbum = m_picsaService.Insert(feed, anewAlbum.PicasaEntry);
+                        newAlbum = m_picasaService.Insert(feed, anewAlbum.PicasaEntry);
                     }
                     catch (Exception ex)
                     {
@@ -197,7 +197,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         }
         private bool AddPhoto(string strPhotoFile, ref string strPhotoUrl, ref string strmediaURL)
         {
-            if(m_picsaService == null)
+            if(m_picasaService == null)
                 return false;
             if(m_strUserAccount == null)
                 return false;
@@ -216,7 +216,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         using (FileStream fileStream = fileInfo.OpenRead())
                         {
                             // The file is always sent as "image/jpeg", whatever its real format.
-                            photoEntry = m_picsaService.Insert(webContentsUploadUri, fileStream,"image/jpeg", strPhotoFile) as PicasaEntry;
+                            photoEntry = m_picasaService.Insert(webContentsUploadUri, fileStream,"image/jpeg", strPhotoFile) as PicasaEntry;
                         }
                     }
                     catch (Exception ex)
@@ -281,7 +281,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         }
         public bool IsPhotoExist(string strAlbumID, string strPhotoID)
         {
-            if(m_picsaService == null)
+            if(m_picasaService == null)
                 return false;
             if(m_strUserAccount == null)
                 return false;
@@ -297,7 +297,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                 PicasaQuery query = new PicasaQuery(strFeedUri);
 
-                feed = m_picsaService.Query(query) as PicasaFeed;
+                feed = m_picasaService.Query(query) as PicasaFeed;
                 if (feed != null)
                 {
                     // The photo exists when its entry carries at least one media content. Any
@@ -322,7 +322,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// </summary>
         public bool SavePhotoToFile(string strAlbumID, string strPhotoID, string stFileName)
         {
-            if(m_picsaService == null)
+            if(m_picasaService == null)
                 return false;
             if(m_strUserAccount == null)
                 return false;
@@ -334,12 +334,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 string strFeedUri = strEntryFeedUri.Substring(0,index) +"entry"+strEntryFeedUri.Substring("entry".Length + index - 1,strEntryFeedUri.Length - "entry".Length - index + 1);
                 PicasaQuery query = new PicasaQuery(strFeedUri);
 
-                feed = m_picsaService.Query(query) as PicasaFeed;
+                feed = m_picasaService.Query(query) as PicasaFeed;
                 if (feed != null)
                 {
                     foreach (PicasaEntry entry in feed.Entries)
                     {
-                        using (Stream stream = m_picsaService.Query(new Uri(entry.MediaUri.Content)))
+                        using (Stream stream = m_picasaService.Query(new Uri(entry.MediaUri.Content)))
                         using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(stream))
                         {
                             image.Save(stFileName);
@@ -361,7 +361,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// </summary>
         public bool IsPhotoExist(string strPhotoUrl)
         {
-            if (m_picsaService == null)
+            if (m_picasaService == null)
                 return false;
             string strUserID = null;
             string strAlbumID = null;
@@ -377,7 +377,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                     PicasaQuery query = new PicasaQuery(strFeedUri);
 
-                    feed = m_picsaService.Query(query) as PicasaFeed;
+                    feed = m_picasaService.Query(query) as PicasaFeed;
                     if (feed != null)
                     {
                         foreach (PicasaEntry entry in feed.Entries)
@@ -411,7 +411,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                 PicasaQuery query = new PicasaQuery(strFeedUri);
 
-                feed = m_picsaService.Query(query) as PicasaFeed;
+                feed = m_picasaService.Query(query) as PicasaFeed;
                 if (feed != null)
                 {
                     foreach (PicasaEntry entry in feed.Entries)
@@ -431,7 +431,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                     // the content url has no original size, so insert the /s1600 size segment before the file name
                                     url = url.Substring(0,k) + "/s1600" + url.Substring(k,url.Length - k);
                                 }
-                                using (Stream stream = m_picsaService.Query(new Uri(url)))
+                                using (Stream stream = m_picasaService.Query(new Uri(url)))
                                 using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(stream))
                                 {
                                     image.Save(strPhotoFile);
@@ -454,7 +454,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// </summary>
         public bool DeletePhoto(string strAlbumID, string strPhotoID)
         {
-            if(m_picsaService == null)
+            if(m_picasaService == null)
                 return false;
             if(m_strUserAccount == null)
                 return false;
@@ -467,7 +467,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                 PicasaQuery query = new PicasaQuery(strFeedUri);
 
-                feed = m_picsaService.Query(query) as PicasaFeed;
+                feed = m_picasaService.Query(query) as PicasaFeed;
                 if (feed != null)
                 {
                     foreach (PicasaEntry entry in feed.Entries)
@@ -486,7 +486,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         }
         public void Close()
         {
-            if(m_picsaService != null)
+            if(m_picasaService != null)
             {
             }
         }

@@ -46,7 +46,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// A match on the edit link is tried before a match on the temporary GUID, so a saved
         /// contact can be found by either key.
         /// </summary>
-        public bool FindContact(string strTargerURI, ref IGoogleContact googleContact)
+        public bool FindContact(string strTargetURI, ref IGoogleContact googleContact)
         {
             try
             {
@@ -64,12 +64,12 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                         // GetURI returns an empty string rather than null, so an unsaved contact
                         // is compared against an empty target too.
-                        if (strContactURL != null && strTargerURI.Equals(strContactURL))
+                        if (strContactURL != null && strTargetURI.Equals(strContactURL))
                         {
                             googleContact = tempContact;
                             return true;
                         }
-                        else if (strTempURI != "" && strTargerURI.Equals(strTempURI))
+                        else if (strTempURI != "" && strTargetURI.Equals(strTempURI))
                         {
                             googleContact = tempContact;
                             return true;

@@ -38,7 +38,7 @@ namespace GoogleContactPlugin.GoogleContactInterface
         /// </summary>
         bool SetGoogleContactShareField(string strURI, ulong googleContactShareFieldID, int nIdx, ulong googleContactFieldID, string strFieldValue);
 
-        bool SetContactPhotoField(Google.GData.Contacts.ContactsService constactservice, string strURI, ulong googleFieldID, string stfFileName);
+        bool SetContactPhotoField(Google.GData.Contacts.ContactsService contactsService, string strURI, ulong googleFieldID, string stfFileName);
 
         bool SetGoogleContactField(string strURI, ulong googleContactFieldID, string strFieldValue);
 
@@ -46,7 +46,7 @@ namespace GoogleContactPlugin.GoogleContactInterface
         /// Copies the card into the contact. The group feed and request are passed by ref so that
         /// group membership can be resolved or created.
         /// </summary>
-        bool SetContactByCard(String strURI, ref WSBKernel.WSCard rCard, ref Feed<Google.Contacts.Group> rGroup, ref Google.Contacts.ContactsRequest rContactRequset);
+        bool SetContactByCard(String strURI, ref WSBKernel.WSCard rCard, ref Feed<Google.Contacts.Group> rGroup, ref Google.Contacts.ContactsRequest rContactRequest);
 
         bool GetContactByCard(String strURI, ref WSBKernel.WSCard rCard, ref Feed<Google.Contacts.Group> rGroup);
 
