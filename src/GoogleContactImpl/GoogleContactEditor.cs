@@ -1830,7 +1830,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     case GoogleContactFieldID.GoogleContact_Work_Address_3:
                         {
                             // The low four bits of the field id pick which entry with this
-                            // relation is meant, counted from zero. For example, an id of 0x122
+                            // relation is meant, counted from zero. For example, an id of 0x82
                             // gives index 2, the third work address.
                             ulong uIndex = googleContactFieldID % 16;
                             if (!UpdateSpecifiedRelationshipPostalAddress(
@@ -3933,12 +3933,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             strFieldValue = contactEntry.GroupMembership[0].HRef;
                         break;
                     case GoogleContactFieldID.GoogleContact_CATEGORY:
-                            uIndex = googleContactFieldID % 16;
-
                             for (int i = 0; i < contactEntry.ExtendedProperties.Count; i++)
                             {
                                 ExtendedProperty ep = contactEntry.ExtendedProperties[i];
-                                // No break, so the last "[ciid]"-style "[ctgy]" property wins if
+                                // No break, so the last "[ctgy]" property wins if
                                 // there are several.
                                 if (ep.Name.IndexOf("[ctgy]") >= 0)
                                 {
