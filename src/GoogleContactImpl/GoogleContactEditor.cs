@@ -974,7 +974,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
         /// </summary>
         public bool GetCardImage(bool bFront, ContactEntry contactEntry, ref string strFieldGet)
         {
-            string strComment = null;
+            string strCusValue = null;
             for (int i = 0; i < contactEntry.ExtendedProperties.Count; i++)
             {
                 ExtendedProperty ep = contactEntry.ExtendedProperties[i];
@@ -983,7 +983,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     int nPos = ep.Name.IndexOf("[ciid]");
                     if (nPos >= 0)
                     {
-                        strComment = ep.Value;
+                        strCusValue = ep.Value;
                         break;
                     }
 
@@ -992,15 +992,15 @@ namespace GoogleContactPlugin.GoogleContactImpl
                 }
             }
 
-            if (strComment != null && strComment.Length > 0)
+            if (strCusValue != null && strCusValue.Length > 0)
             {
                 string strAlbumID = null;
                 string strPhotoID = null;
                 bool bRet = false;
                 if (bFront == true)
-                    bRet = CusValueToID(strComment, true, ref strAlbumID, ref strPhotoID);
+                    bRet = CusValueToID(strCusValue, true, ref strAlbumID, ref strPhotoID);
                 else
-                    bRet = CusValueToID(strComment, false, ref strAlbumID, ref strPhotoID);
+                    bRet = CusValueToID(strCusValue, false, ref strAlbumID, ref strPhotoID);
 
                 if (bRet == true && m_album!= null)
                 {
@@ -1116,14 +1116,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         int nPos = ep.Name.IndexOf("[ciid]");
                         if (nPos >= 0)
                         {
-                            string strComment = ep.Value;
+                            string strCusValue = ep.Value;
 
                             if (bFront == true)
-                                SetIDtoCusValue(ref strComment, true, strAlbumID, strPhotoID);
+                                SetIDtoCusValue(ref strCusValue, true, strAlbumID, strPhotoID);
                             else
-                                SetIDtoCusValue(ref strComment, false, strAlbumID, strPhotoID);
+                                SetIDtoCusValue(ref strCusValue, false, strAlbumID, strPhotoID);
 
-                            ep.Value = strComment;
+                            ep.Value = strCusValue;
                             bExist = true;
                         }
                     }
@@ -1132,21 +1132,21 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                 if (bExist == false)
                 {
-                    string strComment = null;
+                    string strCusValue = null;
 
 
 
                     if (bFront == true)
-                        SetIDtoCusValue(ref strComment, true, strAlbumID, strPhotoID);
+                        SetIDtoCusValue(ref strCusValue, true, strAlbumID, strPhotoID);
                     else
-                        SetIDtoCusValue(ref strComment, false, strAlbumID, strPhotoID);
+                        SetIDtoCusValue(ref strCusValue, false, strAlbumID, strPhotoID);
 
                     ExtendedProperty ep = new ExtendedProperty();
                     ep.Name = "CardImage[ciid]";
-                    ep.Value = strComment;
-                    // strComment is non-null here because SetIDtoCusValue assigns the new segment
+                    ep.Value = strCusValue;
+                    // strCusValue is non-null here because SetIDtoCusValue assigns the new segment
                     // when starting from null.
-                    if (strComment.Length > 0)
+                    if (strCusValue.Length > 0)
                         contactEntry.ExtendedProperties.Add(ep);
                 }
 
@@ -1200,16 +1200,16 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         int nPos = ep.Name.IndexOf("[ciid]");
                         if (nPos >= 0)
                         {
-                            string strComment = ep.Value;
+                            string strCusValue = ep.Value;
                             if (bFront == true)
-                                ClearCusValue(ref strComment, true, ref strAlbumID, ref strPhotoID);
+                                ClearCusValue(ref strCusValue, true, ref strAlbumID, ref strPhotoID);
                             else
-                                ClearCusValue(ref strComment, false, ref strAlbumID, ref strPhotoID);
+                                ClearCusValue(ref strCusValue, false, ref strAlbumID, ref strPhotoID);
 
                             // When neither side's ids remain, the whole property is dropped rather
                             // than left empty.
-                            if (strComment.Length > 0)
-                                ep.Value = strComment;
+                            if (strCusValue.Length > 0)
+                                ep.Value = strCusValue;
                             else
                                 contactEntry.ExtendedProperties.Remove(ep);
 
@@ -2629,14 +2629,14 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                     // here.
                                     if (ep.Name.IndexOf("[ciid]") >= 0)
                                     {
-                                        string strComment = ep.Value;
+                                        string strCusValue = ep.Value;
 
                                         if (uIndex == 0)
-                                            SetIDtoCusValue(ref strComment, true, strAlbumID, strPhotoID);
+                                            SetIDtoCusValue(ref strCusValue, true, strAlbumID, strPhotoID);
                                         else
-                                            SetIDtoCusValue(ref strComment, false, strAlbumID, strPhotoID);
+                                            SetIDtoCusValue(ref strCusValue, false, strAlbumID, strPhotoID);
 
-                                        ep.Value = strComment;
+                                        ep.Value = strCusValue;
                                         bExist = true;
                                     }
                                 }
@@ -2644,16 +2644,16 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                                 if (bExist == false)
                                 {
-                                    string strComment = null;
+                                    string strCusValue = null;
                                     if (uIndex == 0)
-                                        SetIDtoCusValue(ref strComment, true, strAlbumID, strPhotoID);
+                                        SetIDtoCusValue(ref strCusValue, true, strAlbumID, strPhotoID);
                                     else
-                                        SetIDtoCusValue(ref strComment, false, strAlbumID, strPhotoID);
+                                        SetIDtoCusValue(ref strCusValue, false, strAlbumID, strPhotoID);
 
                                     ExtendedProperty ep = new ExtendedProperty();
                                     ep.Name = "CardImage[ciid]";
-                                    ep.Value = strComment;
-                                    if (strComment.Length > 0)
+                                    ep.Value = strCusValue;
+                                    if (strCusValue.Length > 0)
                                         contactEntry.ExtendedProperties.Add(ep);
                                 }
 
@@ -2693,13 +2693,13 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 {
                                     if (ep.Name.IndexOf("[ciid]") >= 0)
                                     {
-                                        string strComment = ep.Value;
+                                        string strCusValue = ep.Value;
                                         if (uIndex == 0)
-                                            ClearCusValue(ref strComment, true, ref strAlbumID, ref strPhotoID);
+                                            ClearCusValue(ref strCusValue, true, ref strAlbumID, ref strPhotoID);
                                         else
-                                            ClearCusValue(ref strComment, false, ref strAlbumID, ref strPhotoID);
-                                        if (strComment.Length > 0)
-                                            ep.Value = strComment;
+                                            ClearCusValue(ref strCusValue, false, ref strAlbumID, ref strPhotoID);
+                                        if (strCusValue.Length > 0)
+                                            ep.Value = strCusValue;
                                         else
                                             contactEntry.ExtendedProperties.Remove(ep);
 
@@ -3893,7 +3893,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     case GoogleContactFieldID.GoogleContact_PIC_ID_FRONT:
                     case GoogleContactFieldID.GoogleContact_PIC_ID_BACK:
                                 uIndex = googleContactFieldID % 16;
-                            string strComment = null;
+                            string strCusValue = null;
                             for (int i = 0; i < contactEntry.ExtendedProperties.Count; i++)
                             {
                                 ExtendedProperty ep = contactEntry.ExtendedProperties[i];
@@ -3901,7 +3901,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                                 // here.
                                 if (ep.Name.IndexOf("[ciid]") >= 0)
                                 {
-                                    strComment = ep.Value;
+                                    strCusValue = ep.Value;
                                     break;
                                 }
                             }
@@ -3909,9 +3909,9 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             string strPhotoID = null;
                             bool bRet = false;
                             if (uIndex == 0)
-                                bRet = CusValueToID(strComment, true, ref strAlbumID, ref strPhotoID);
+                                bRet = CusValueToID(strCusValue, true, ref strAlbumID, ref strPhotoID);
                             else
-                                bRet = CusValueToID(strComment, false, ref strAlbumID, ref strPhotoID);
+                                bRet = CusValueToID(strCusValue, false, ref strAlbumID, ref strPhotoID);
                             if (bRet == true && m_album != null)
                             {
                                 string strFilePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData) + "\\Worldcard7\\";
