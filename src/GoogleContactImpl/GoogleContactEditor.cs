@@ -4147,19 +4147,19 @@ namespace GoogleContactPlugin.GoogleContactImpl
         private bool UpdateSpecifiedRelationshipPostalAddress(
             ContactEntry contactEntry,
             string strContactsRelationship,
-            ulong iIndexofCategoryShouldbeInserted, string strFieldValue)
+            ulong uIndex, string strFieldValue)
         {
             if (strContactsRelationship == null)
                 return (false);
 
-            ulong uGenIdx = 0;
+            ulong uSeq = 0;
             try
             {
                 for (int i = 0; i < contactEntry.PostalAddresses.Count; i++)
                 {
                     if (strContactsRelationship.Equals(contactEntry.PostalAddresses[i].Rel))
                     {
-                        if (uGenIdx == iIndexofCategoryShouldbeInserted)
+                        if (uSeq == uIndex)
                         {
                             if (strFieldValue == null || strFieldValue.Length == 0)
                             {
@@ -4176,7 +4176,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                             return true;
                         }
-                        uGenIdx++;
+                        uSeq++;
                     }
                 }
             }
@@ -4193,19 +4193,19 @@ namespace GoogleContactPlugin.GoogleContactImpl
         private bool UpdateSpecifiedRelationshipRelation(
             ContactEntry contactEntry,
             string strContactsRelationship,
-            ulong iIndexofCategoryShouldbeInserted, string strFieldValue)
+            ulong uIndex, string strFieldValue)
         {
             if (strContactsRelationship == null)
                 return (false);
 
-            ulong uGenIdx = 0;
+            ulong uSeq = 0;
             try
             {
                 for (int i = 0; i < contactEntry.Relations.Count; i++)
                 {
                     if (strContactsRelationship.Equals(contactEntry.Relations[i].Rel))
                     {
-                        if (uGenIdx == iIndexofCategoryShouldbeInserted)
+                        if (uSeq == uIndex)
                         {
                             if (strFieldValue == null || strFieldValue.Length == 0)
                             {
@@ -4218,7 +4218,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                             return true;
                         }
-                        uGenIdx++;
+                        uSeq++;
                     }
                 }
             }
@@ -4236,19 +4236,19 @@ namespace GoogleContactPlugin.GoogleContactImpl
         private bool UpdateSpecifiedRelationshipIMAddress( 
             ContactEntry contactEntry,
             string strContactsRelationship,
-            ulong iIndexofCategoryShouldbeInserted, string strFieldValue)
+            ulong uIndex, string strFieldValue)
         {
             if (strContactsRelationship == null)
                 return (false);
 
-            ulong uGenIdx = 0;
+            ulong uSeq = 0;
             try
             {
                 for (int i = 0; i < contactEntry.IMs.Count; i++)
                 {
                     if (strContactsRelationship.Equals(contactEntry.IMs[i].Protocol))
                     {
-                        if (uGenIdx == iIndexofCategoryShouldbeInserted)
+                        if (uSeq == uIndex)
                         {
                             if (strFieldValue == null || strFieldValue.Length == 0)
                             {
@@ -4261,7 +4261,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                             return true;
                         }
-                        uGenIdx++;
+                        uSeq++;
                     }
                 }
             }
@@ -4279,15 +4279,15 @@ namespace GoogleContactPlugin.GoogleContactImpl
         private bool UpdateSpecifiedRelationshipWeb(
            ContactEntry contactEntry,
             string strContactsRelationship,
-            ulong iIndexofCategoryShouldbeInserted, string strFieldValue)
+            ulong uIndex, string strFieldValue)
         {
             if (strContactsRelationship == null)
                 return (false);
 
             util.DebugMessage("Write web " +
-                strContactsRelationship + "seq = " + iIndexofCategoryShouldbeInserted.ToString() 
+                strContactsRelationship + "seq = " + uIndex.ToString() 
                 + "value =" + strFieldValue );
-            ulong uGenIdx = 0;
+            ulong uSeq = 0;
             try
             {
                 util.DebugMessage("Write web count =" + (contactEntry.Websites.Count).ToString());
@@ -4297,7 +4297,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     if (strContactsRelationship.Equals(contactEntry.Websites[i].Rel))
                     {
                         util.DebugMessage("wRITE WEB seq A= " + i.ToString());
-                        if (uGenIdx == iIndexofCategoryShouldbeInserted)
+                        if (uSeq == uIndex)
                         {
                             util.DebugMessage("wRITE WEB seq = B" + i.ToString());
                             if (strFieldValue == null || strFieldValue.Length == 0)
@@ -4313,7 +4313,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
                             util.DebugMessage("wRITE WEB TRUE");
                             return true;
                         }
-                        uGenIdx++;
+                        uSeq++;
                     }
                 }
             }
@@ -4332,16 +4332,16 @@ namespace GoogleContactPlugin.GoogleContactImpl
         private bool UpdateSpecifiedRelationshipEmail( 
             ContactEntry contactEntry,
             string strContactsRelationship,
-            ulong iIndexofCategoryShouldbeInserted, string strFieldValue)
+            ulong uIndex, string strFieldValue)
         {
-            ulong uGenIdx = 0;
+            ulong uSeq = 0;
             try
             {
                 for (int i = 0; i < contactEntry.Emails.Count; i++)
                 {
                     if (strContactsRelationship.Equals(contactEntry.Emails[i].Rel))
                     {
-                        if (uGenIdx == iIndexofCategoryShouldbeInserted)
+                        if (uSeq == uIndex)
                         {
                             if (strFieldValue == null || strFieldValue.Length == 0)
                             {
@@ -4354,7 +4354,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                             return true;
                         }
-                        uGenIdx++;
+                        uSeq++;
                     }
                 }
             }
@@ -4371,16 +4371,16 @@ namespace GoogleContactPlugin.GoogleContactImpl
         private bool UpdateSpecifiedRelationshipPhoneNumber(
             ContactEntry contactEntry,
             string strContactsRelationship,
-            ulong iIndexofCategoryShouldbeInserted, string strFieldValue)
+            ulong uIndex, string strFieldValue)
         {
-            ulong uGenIdx = 0;
+            ulong uSeq = 0;
             try
             {
                 for (int i = 0; i < contactEntry.Phonenumbers.Count; i++)
                 {
                     if (strContactsRelationship.Equals(contactEntry.Phonenumbers[i].Rel))
                     {
-                        if (uGenIdx == iIndexofCategoryShouldbeInserted)
+                        if (uSeq == uIndex)
                         {
                             if (strFieldValue == null || strFieldValue.Length == 0)
                             {
@@ -4393,7 +4393,7 @@ namespace GoogleContactPlugin.GoogleContactImpl
 
                             return true;
                         }
-                        uGenIdx++;
+                        uSeq++;
                     }
                 }
             }
