@@ -1742,28 +1742,28 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         }
                         else
                         {
-                            Google.GData.Extensions.Organization oz = new Google.GData.Extensions.Organization();
-                            oz.Name = strFieldValue;
-                            oz.Rel = "http://schemas.google.com/g/2005#work";
-                            contactEntry.Organizations.Add(oz);
+                            Google.GData.Extensions.Organization org = new Google.GData.Extensions.Organization();
+                            org.Name = strFieldValue;
+                            org.Rel = "http://schemas.google.com/g/2005#work";
+                            contactEntry.Organizations.Add(org);
                         }
                         break;
                     case GoogleContactFieldID.GoogleContact_Compony_Pronu:
                         bool bSetup = false;
-                        foreach (UserDefinedField udy in contactEntry.UserDefinedFields)
+                        foreach (UserDefinedField udf in contactEntry.UserDefinedFields)
                         {                            
                             // The company reading lives in a user-defined field tagged
                             // "[orgyomi]". An empty value removes it, and Remove is followed by
                             // break so the enumerator is not reused.
-                            if (udy.Key.IndexOf("[orgyomi]") >= 0)
+                            if (udf.Key.IndexOf("[orgyomi]") >= 0)
                             {
                                 if (strFieldValue != null && strFieldValue.Length > 0)
                                 {
-                                    udy.Value = strFieldValue;
+                                    udf.Value = strFieldValue;
                                 }
                                 else
                                 {
-                                    contactEntry.UserDefinedFields.Remove(udy);
+                                    contactEntry.UserDefinedFields.Remove(udf);
                                 }
                                 bSetup = true;
                                 break;
@@ -1773,10 +1773,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                         {
                             if (strFieldValue != null && strFieldValue.Length > 0)
                             {
-                                UserDefinedField od = new UserDefinedField();
-                                od.Key = "Organization Yomi[orgyomi]";
-                                od.Value = strFieldValue;
-                                contactEntry.UserDefinedFields.Add(od);
+                                UserDefinedField udf = new UserDefinedField();
+                                udf.Key = "Organization Yomi[orgyomi]";
+                                udf.Value = strFieldValue;
+                                contactEntry.UserDefinedFields.Add(udf);
                             }
                         }
                         break;
@@ -3120,11 +3120,11 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     // Compony--Yomi
                     case GoogleContactFieldID.GoogleContact_Compony_Pronu:
                         {
-                            foreach (UserDefinedField udy in contactEntry.UserDefinedFields)
+                            foreach (UserDefinedField udf in contactEntry.UserDefinedFields)
                             {
-                                if (udy.Key.IndexOf("[orgyomi]") >= 0)
+                                if (udf.Key.IndexOf("[orgyomi]") >= 0)
                                 {
-                                    strFieldValue = udy.Value;
+                                    strFieldValue = udf.Value;
                                     break;
                                 }
                             }

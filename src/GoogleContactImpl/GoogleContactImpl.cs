@@ -122,22 +122,22 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     {
                         if (entry.Title.Text == strAlbumName)
                         {
-                            AlbumAccessor aa = null;
+                            AlbumAccessor accessor = null;
                             try
                             {
-                                aa = new AlbumAccessor(entry);
+                                accessor = new AlbumAccessor(entry);
                             }
                             catch (Exception ex)
                             {
                                 ex.ToString();
                                 break;
                             }
-                            if (aa != null)
+                            if (accessor != null)
                             {
-                                if (aa.NumPhotosRemaining != 0)
+                                if (accessor.NumPhotosRemaining != 0)
                                 {
                                     bFind = true;
-                                    rfAlbumID = aa.Id;
+                                    rfAlbumID = accessor.Id;
                                     return 0;
                                 }
                             }
@@ -165,10 +165,10 @@ namespace GoogleContactPlugin.GoogleContactImpl
                     }
                     if (newAlbum !=null)
                     {
-                        AlbumAccessor ba = new AlbumAccessor(newAlbum);
-                        if (ba != null)
+                        AlbumAccessor newAccessor = new AlbumAccessor(newAlbum);
+                        if (newAccessor != null)
                         {
-                            rfAlbumID = ba.Id;
+                            rfAlbumID = newAccessor.Id;
                             return 0;
                         }
                     }
